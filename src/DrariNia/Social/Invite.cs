@@ -1,0 +1,10 @@
+namespace DrariNia.Social
+{
+    public class Invite : ACEGAEvent
+    {
+        public Invite(Network type, int friendsCount)
+        {
+            SetHierarchy(friendsCount, type);
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class LikeOnFacebookQuest : Quest
+{
+    protected override void OnBeforeClick()
+    {
+
+    }
+
+    protected override void OnClick()
+    {
+        ACEMonoSingleton<ZalteLin>.Instance.ShowAppPage();
+        CompleteQuest();
+    }
+
+    protected override bool OnVerifyAvailability()
+    {
+        return true;
+    }
+}

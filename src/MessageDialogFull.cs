@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class MessageDialogFull : ACEUIDialog
+{
+    //PRIVATE VARIABLES
+    [SerializeField]
+    private PropertyBinding m_Binding;
+
+    [SerializeField]
+    private UILabel m_TitleLabel;
+
+    [SerializeField]
+    private UILabel m_CaptionLabel;
+
+    [SerializeField]
+    private UILabel m_DescriptionLabel;
+
+
+    //PUBLIC METHODS
+    public void Show(string title, string caption, string description, OnDialogDismissed onDismissed = null)
+    {
+        m_TitleLabel.text = title;
+        m_CaptionLabel.text = caption;
+        m_DescriptionLabel.text = description;
+
+        if (m_Binding != null)
+        {
+            m_Binding.source.target = ACESetting<GameSettings>.Instance;
+        }
+
+        base.Show(onDismissed);
+    }
+}

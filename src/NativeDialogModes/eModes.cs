@@ -1,0 +1,11 @@
+/*
+ * Two dialog modes, with the web-view dialog as zero and so the default.
+ */
+namespace NativeDialogModes
+{
+    public enum eModes
+    {
+        WEBVIEW_DIALOG_MODE = 0,
+        FAST_APP_SWITCH_SHARE_DIALOG = 1,
+    }
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class OnShareOnFacebookRewardChange : MonoBehaviour
+{
+    [SerializeField]
+    private UILabel label;
+    [SerializeField]
+    private string stringBeforeValue = string.Empty;
+    [SerializeField]
+    private string stringAfterValue = "¶";
+
+    void Awake()
+    {
+        ACEMonoSingleton<WIQuestHandler>.Instance.ShareOnFacebookQuest.OnRewardChange += (reward) =>
+        {
+            label.text = stringBeforeValue + reward + stringAfterValue;
+        };
+    }
+}
