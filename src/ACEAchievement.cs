@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using ACE.Extensions.System;
 
 public abstract class ACEAchievement : ACEMonoBehaviour {
 	#region Inspector Serialized Fields

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using ACE.Extensions.Unity;
-using ACE.Extensions.System;
 using ACE.Extensions.NGUI;
 
 public class ACEDialogManager : ACEMonoSingleton<ACEDialogManager> {

@@ -159,7 +159,7 @@ public partial class ACEStorage : ACEMonoSingleton<ACEStorage>
 
             // Write
             StreamWriter sr = File.CreateText(filePath);
-            sr.WriteLine(output);
+            sr.Write(output);
             sr.Close();
         }
         catch (JsonSerializationException ex)
@@ -542,6 +542,27 @@ public partial class ACEStorage : ACEMonoSingleton<ACEStorage>
     public static bool GetAndReplaceListValues<T>(string valueKey, object caller, ref T value) where T : System.Collections.IList
     {
         return (GetAndReplaceListValues(valueKey, caller, ref value, ACEStorage.CommonStorageFilename));
+    }
+
+    /// <summary>
+    /// Gets the values from the specified storage file and replaces the values in the list, if any.
+    /// The list object stays the same, so whoever listens to it keeps listening.
+    /// If the list is null, is does nothing
+    /// </summary>
+    public static bool GetAndReplaceListValues<T>(string valueKey, object caller, ref T value, string filename) where T : System.Collections.IList
+    {
+        T storedValue;
+        if (value == null || !GetValue(valueKey, caller, out storedValue, filename) || storedValue == null)
+        {
+            return (false);
+        }
+
+        value.Clear();
+        foreach (var item in storedValue)
+        {
+            value.Add(item);
+        }
+        return (true);
     }
 
     /// <summary>

@@ -10,7 +10,7 @@ public class ACEUINavigationTransition : MonoBehaviour
 	Vector3 m_LinePositionTail = Vector3.zero;
 	Vector3 m_LinePositionHead = Vector3.zero;
 
-	public TransitionStyle m_TransitionStyle = TransitionStyle.SlideLeft;
+	public TransitionStyle m_TransitionStyle = TransitionStyle.HorizontalSlide;
 	public float m_TransitionDuration = -1.0f;
 	public ACEUIScreen m_FromScreen = null;
 	public ACEUIScreen m_ToScreen = null;

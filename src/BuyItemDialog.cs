@@ -13,13 +13,13 @@ public class BuyItemDialog : ACEUIDialog
 	
 	[SerializeField] private PropertyBinding	m_BackgroundBinding;
 
-	public void Show(Buyable item, string buttonTitle = null, OnDialogDismissed onDismiss = null)
+	public void Show(Buyable item, string buySaleSuccessCaption = null, OnDialogDismissed dismissed = null)
 	{
 		if (m_BackgroundBinding != null)
 			m_BackgroundBinding.source.target = ACESetting<GameSettings>.Instance;
 
 		m_BuyableItem.CellItem = item;
-		m_ButtonTitleLabel.text = buttonTitle ?? item.Title;
+		m_ButtonTitleLabel.text = buySaleSuccessCaption ?? item.Title;
 		m_TitleLabel.text = item.Title;
 		m_CaptionLabel.text = item.Caption;
 		m_DescriptionLabel.text = item.Description;
@@ -39,7 +39,7 @@ public class BuyItemDialog : ACEUIDialog
 			m_ButtonBackgroundSprite.color = ACESetting<GameSettings>.Instance.ThemeColor;
 		}
 		
-		base.Show(onDismiss);
+		base.Show(dismissed);
 	}
 
 	protected override void OnDismissed(ACEUIDialog dialog, int buttonIndex)

@@ -265,7 +265,7 @@ public class MainScreen : ACEMonoBehaviour, IACEScreen, IStorable
 		// Submit answer and vote for previous question
 		if (m_LatestQuestion != null)
 		{
-			QuestionAnswerAndVote.VoteType vote = m_UpvoteToggle.value ? QuestionAnswerAndVote.VoteType.Upvote : m_DownvoteToggle.value ? QuestionAnswerAndVote.VoteType.DownVote : QuestionAnswerAndVote.VoteType.NoVote;
+			QuestionAnswerAndVote.VoteType vote = m_UpvoteToggle.value ? QuestionAnswerAndVote.VoteType.UpVote : m_DownvoteToggle.value ? QuestionAnswerAndVote.VoteType.DownVote : QuestionAnswerAndVote.VoteType.None;
 			ACEMonoSingleton<LocalDB>.Instance.SubmitAnswer(m_LatestQuestion, m_LatestAnswer, vote);
 			m_LatestQuestion = null;
 		}

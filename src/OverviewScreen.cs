@@ -35,7 +35,7 @@ public class OverviewScreen : ACEMonoBehaviour, IACEScreen
     /// <summary>
     /// Flag delegate that my be overriden.
     /// </summary>
-    public void OnScreenWillAppear(ACE.Navigation.ACETransitionParameter transitionParam)
+    public void OnScreenWillAppear(ACETransitionParameter transitionParam)
 	{
 		int tabIndex = -1;
 		if (transitionParam.Bundle.ContainsKey("tabIndex"))
@@ -54,7 +54,7 @@ public class OverviewScreen : ACEMonoBehaviour, IACEScreen
 	/// <summary>
 	/// Flag delegate that may be overriden.
 	/// </summary>
-	public void OnScreenDidAppear(ACE.Navigation.ACETransitionParameter transitionParam)
+	public void OnScreenDidAppear(ACETransitionParameter transitionParam)
 	{
 
 	}
@@ -62,7 +62,7 @@ public class OverviewScreen : ACEMonoBehaviour, IACEScreen
 	/// <summary>
 	/// Flag delegate that my be overriden.
 	/// </summary>
-	public void OnScreenWillDisappear(ACE.Navigation.ACETransitionParameter transitionParam)
+	public void OnScreenWillDisappear(ACETransitionParameter transitionParam)
 	{
 
 	}
@@ -70,7 +70,7 @@ public class OverviewScreen : ACEMonoBehaviour, IACEScreen
 	/// <summary>
 	/// Flag delegate that may be overriden.
 	/// </summary>
-	public void OnScreenDidDisappear(ACE.Navigation.ACETransitionParameter transitionParam)
+	public void OnScreenDidDisappear(ACETransitionParameter transitionParam)
 	{
 
 	}

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ACE.Extensions.Numerics;
 using ACE.Extensions.Unity;
-using ACETools.Scripts.Utils.Unity;
 using Newtonsoft.Json;
 using UnityEngine;
 
