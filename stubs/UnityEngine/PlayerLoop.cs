@@ -56,6 +56,9 @@ namespace UnityEngine
             get { return WWW.PendingRequests > 0 || s_Work > 0 || !s_MainThread.IsEmpty || s_PendingLoad != null; }
         }
 
+        /// <summary>Game time until the next coroutine that waits for seconds goes on; infinity when none waits.</summary>
+        public static float SecondsToNextTimer { get { return Coroutines.SecondsToNextTimer(); } }
+
         /// <summary>Runs an action on the main thread at the next frame (threads hand work back through it).</summary>
         public static void DispatchToMainThread(Action action) { s_MainThread.Enqueue(action); }
 
@@ -360,7 +363,11 @@ namespace UnityEngine
             }
         }
 
-        internal static bool AnyWaitingOn<T>() { return s_Running.Any(c => !c.m_Done && c.m_Wait is T); }
+        internal static float SecondsToNextTimer()
+        {
+            var timers = s_Running.Where(c => !c.m_Done && c.m_Wait is WaitForSeconds).Select(c => c.m_ResumeTime - Time.time).ToList();
+            return timers.Count == 0 ? float.PositiveInfinity : timers.Min();
+        }
 
         internal static void StopAll(MonoBehaviour owner)
         {

@@ -54,6 +54,7 @@ public abstract class ACEUITable<T> : ACEMonoBehaviour where T : ACEUITableCell
 		while (m_Cells.Count < count)
 		{
 			T cell = (T)Instantiate(m_CellPrefab);
+			cell.name = m_CellPrefab.name + (m_Cells.Count + 1);
 			cell.SetParent(CachedTransform);
 			cell.CachedTransform.localScale = Vector3.one;
 			cell.CachedGameObject.SetActive(true);

@@ -1,0 +1,38 @@
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Xunit;
+
+/// <summary>Job 1: the game starts, gets its store data and questions, and shows the first question.</summary>
+public class StartTests : EngineTest
+{
+    [Fact]
+    public void StartShowsTheFirstQuestionOfTheFreeMode()
+    {
+        var screen = Player.Play(DataPath);
+        Assert.Contains("MainScreen/GiftLabel: ", screen);
+        Assert.Contains("MainScreen/CurseLabel: ", screen);
+        Assert.DoesNotContain("Splashscreen", screen);
+        Assert.Contains("Coins/CoinsLabel: 0", screen);
+    }
+
+    [Fact]
+    public void WithTheServiceDownTheFixInternetDialogTriesAgainOnceItIsUp()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        using (var player = new Player(DataPath, "http://127.0.0.1:" + port))
+        {
+            Assert.True(player.WaitFor("ConfirmationDialog/TitleLabel: No connection"), player.Output);
+            Assert.DoesNotContain("GiftLabel", player.Output);
+            using (new GameServer.GameService().Start(port))
+            {
+                player.Send("tap ConfirmButton");
+                Assert.True(player.WaitFor("MainScreen/GiftLabel: "), player.Output + player.Log);
+                player.Finish();
+            }
+        }
+    }
+}
