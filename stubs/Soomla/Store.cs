@@ -142,6 +142,8 @@ namespace Soomla.Store
             foreach (var item in storeAssets.GetCurrencyPacks()) item.Save();
             foreach (var item in storeAssets.GetNonConsumableItems()) item.Save();
             PlayerLoop.DispatchToMainThread(() => StoreEvents.OnSoomlaStoreInitialized());
+            // As the plug-in does, initializing also fetches the market's details of the items.
+            RefreshMarketItemsDetails();
             return true;
         }
 
