@@ -126,7 +126,10 @@ public static class MainScene
             return q;
         };
         Set(handler, "m_DailyQuestionQuest", quest(typeof(DailyQuestionQuest), Quest.QuestType.Daily, "dailyquestion", 10, 1));
-        Set(handler, "m_ShareOnFacebookQuest", quest(typeof(ShareOnFacebookQuest), Quest.QuestType.Daily, "share", 5, 3));
+        var share = quest(typeof(ShareOnFacebookQuest), Quest.QuestType.Daily, "share", 5, 3);
+        Set(share, "m_RepeatCountTilLessReward", 2);
+        Set(share, "m_LessRewardAmount", 2);
+        Set(handler, "m_ShareOnFacebookQuest", share);
         Set(handler, "m_Quests", new List<Quest>
         {
             quest(typeof(ConnectFacebookQuest), Quest.QuestType.Once, "connect", 50, 1),
@@ -151,7 +154,7 @@ public static class MainScene
     {
         var prefab = new GameObject("ACEUINavigationTransitionPrefab");
         prefab.SetActive(false);
-        Add<ACEUINavigationTransition>(prefab, "m_Trigger", AnimationOrTween.Trigger.OnClick);
+        Add<ACEUINavigationTransition>(prefab, "m_Trigger", AnimationOrTween.Trigger.OnClick, "m_TriggerDirection", NavigationDirection.Backward);
         Resources.Register("_Prefabs/ACEUINavigationTransitionPrefab", prefab);
     }
 

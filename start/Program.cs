@@ -65,7 +65,12 @@ public static class Program
                 if (input == null) Console.WriteLine("(no input named " + words[0] + ")");
                 else input.value = words.Length > 1 ? words[1] : string.Empty;
                 break;
-            case "back": Input.PressKey(KeyCode.Escape); PlayerLoop.Frame(FrameLength); break;
+            case "back":
+                // A web view on top takes the device's back key itself.
+                var web = UnityEngine.Object.FindObjectsOfType(typeof(UniWebView)).Cast<UniWebView>().FirstOrDefault(w => w.IsShowing);
+                if (web != null) web.Close();
+                else { Input.PressKey(KeyCode.Escape); PlayerLoop.Frame(FrameLength); }
+                break;
             case "pause": PlayerLoop.SendApplicationMessage("OnApplicationFocus", false); PlayerLoop.SendApplicationMessage("OnApplicationPause", true); break;
             case "resume": PlayerLoop.SendApplicationMessage("OnApplicationPause", false); PlayerLoop.SendApplicationMessage("OnApplicationFocus", true); break;
             case "wait":
@@ -82,7 +87,7 @@ public static class Program
     {
         var names = path.Split('/');
         return UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>()
-            .Where(t => Matches(t, names)).Select(t => t.gameObject).LastOrDefault();
+            .Where(t => Matches(t, names) && OnScreen(t.gameObject)).Select(t => t.gameObject).LastOrDefault();
     }
 
     private static bool Matches(Transform t, string[] names)
@@ -113,12 +118,14 @@ public static class Program
         }
     }
 
-    /// <summary>Prints each visible label whose text changed since it was last printed.</summary>
+    /// <summary>Prints each visible label whose text changed since it was last printed, or that came into view.</summary>
     public static void Print()
     {
+        var visible = new HashSet<UILabel>();
         foreach (UILabel label in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)))
         {
             if (!Visible(label) || string.IsNullOrEmpty(label.text)) continue;
+            visible.Add(label);
             string before;
             if (s_Shown.TryGetValue(label, out before) && before == label.text) continue;
             s_Shown[label] = label.text;
@@ -126,15 +133,21 @@ public static class Program
             var path = t.parent != null ? Name(t.parent) + "/" + Name(t) : Name(t);
             Console.WriteLine(path + ": " + label.text.Replace("\n", " "));
         }
+        foreach (var gone in s_Shown.Keys.Where(l => !visible.Contains(l)).ToList()) s_Shown.Remove(gone);
         Console.Out.Flush();
     }
 
-    /// <summary>Shown on the screen: on the current screen (or on no screen, as dialogs and bars), enabled and not transparent.</summary>
+    /// <summary>On the current screen, or on no screen (as dialogs and bars are).</summary>
+    private static bool OnScreen(GameObject go)
+    {
+        var screen = ACEUIScreen.GetScreenFor(go);
+        return screen == null || screen == ACEUIScreen.CurrentScreen;
+    }
+
+    /// <summary>Shown: on the screen, enabled and not transparent.</summary>
     private static bool Visible(UILabel label)
     {
-        if (!label.enabled) return false;
-        var screen = ACEUIScreen.GetScreenFor(label.gameObject);
-        if (screen != null && screen != ACEUIScreen.CurrentScreen) return false;
+        if (!label.enabled || !OnScreen(label.gameObject)) return false;
         for (var t = label.transform; t != null; t = t.parent)
             foreach (var rect in t.GetComponents<UIRect>())
                 if (rect.alpha < 0.01f) return false;

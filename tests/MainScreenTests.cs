@@ -50,3 +50,85 @@ public class MainScreenTests : EngineTest
         Assert.Contains("GameModeItem2/TitelLabel: Science", screen);
     }
 }
+
+public class MainScreenJobsTests : EngineTest
+{
+    [Fact]
+    public void SpecialQuestionsComeOnScheduleAndEachTypeDoesItsOwnThing()
+    {
+        var specials = new[] { "Do you like this game? Rate it!", "Watch a video for coins?" };
+        using (var player = new Player(DataPath))
+        {
+            Assert.True(player.WaitFor("GiftLabel"));
+            var positions = new List<int>();
+            for (int position = 0; position < 12; position++)
+            {
+                var shown = player.Output;
+                var gift = shown.Substring(shown.LastIndexOf("MainScreen/GiftLabel: ")).Split('\n')[0].Substring(22);
+                bool special = specials.Contains(gift);
+                if (special) positions.Add(position);
+                int count = Count(shown, "GiftLabel");
+                player.Send(special ? "tap ThisButton" : "tap ThatButton", "tap NextButton");
+                Assert.True(player.WaitUntil(() => Count(player.Output, "GiftLabel") > count), player.Output);
+            }
+            var screen = player.Finish();
+            Assert.Equal(new[] { 4, 7 }, positions);
+            Assert.Contains("[open] market://details?id=com.example.simpletruths", screen);
+            Assert.Contains("Coins/ReasonLabel:  +10¶", screen);
+            Assert.Contains("Coins/ReasonLabel:  +15¶", screen);
+        }
+    }
+
+    private static int Count(string text, string part) { return (text.Length - text.Replace(part, "").Length) / part.Length; }
+
+    [Fact]
+    public void ShareTakesAScreenshotPostsItAndGivesTheQuestReward()
+    {
+        var screen = Player.Play(DataPath, "tap ThatButton", "tap ShareButton", "tap InputDialog/ConfirmButton");
+        Assert.Contains("InputDialog/TitleLabel: Share", screen);
+        Assert.Contains("Coins/ReasonLabel: Share +5¶", screen);
+        var photo = System.IO.Directory.GetFiles(System.IO.Path.Combine(DataPath, "facebook_photos"), "*.png").Single();
+        Assert.Equal(new byte[] { 137, 80, 78, 71 }, System.IO.File.ReadAllBytes(photo).Take(4));
+    }
+
+    [Fact]
+    public void WatchingAVideoFromTheAdButtonGivesTheQuestReward()
+    {
+        var screen = Player.Play(DataPath, "tap ThatButton", "tap NextButton", "tap AdButton");
+        Assert.Contains("Coins/ReasonLabel: Watch a video +15¶", screen);
+    }
+
+    [Fact]
+    public void CommentsShowTheQuestionsPageAndBackReturnsToTheMainScreen()
+    {
+        using (var player = new Player(DataPath))
+        {
+            player.Send("tap ThatButton", "tap CommentsButton");
+            Assert.True(player.WaitFor("TopBar2/Title: Comments"), player.Output);
+            player.Send("back");
+            var screen = player.Finish();
+            Assert.Contains("[web view] showing https://comments.example.com/question?qid=", player.Log);
+            var after = screen.Substring(screen.IndexOf("TopBar2/Title: Comments"));
+            Assert.Contains("MainScreen/GiftLabel:", after);
+        }
+    }
+
+    [Fact]
+    public void ProfileShowsCoinsAndTheCorrectAndWrongCounts()
+    {
+        var screen = Player.Play(DataPath, "tap ThatButton", "tap NextButton", "tap ThatButton", "tap ProfileButton");
+        Assert.Contains("TopBar2/Title: Profile", screen);
+        Assert.Matches("ProfileScreen/YesCountLabel: \\([0-2]\\)", screen);
+        Assert.Matches("ProfileScreen/NoCountLabel: \\([0-2]\\)", screen);
+        Assert.Matches("ProfileScreen/CoinsLabel: [1-9]", screen);
+    }
+
+    [Fact]
+    public void BackGoesBackAScreenThenAsksToQuitAndYesQuits()
+    {
+        var screen = Player.Play(DataPath, "tap ShopButton", "back", "back", "tap ConfirmationDialog/ConfirmButton", "tap ThatButton");
+        Assert.Contains("TopBar2/Title: Shop", screen);
+        Assert.Contains("ConfirmationDialog/TitleLabel: Quit?", screen);
+        Assert.DoesNotContain("AnswerFeedbackLabel", screen);
+    }
+}

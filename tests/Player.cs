@@ -42,10 +42,12 @@ public sealed class Player : IDisposable
     }
 
     /// <summary>Waits until the screen shows the text; false after the time-out.</summary>
-    public bool WaitFor(string text, int seconds = 60)
+    public bool WaitFor(string text, int seconds = 60) { return WaitUntil(() => Output.Contains(text), seconds); }
+
+    public bool WaitUntil(Func<bool> condition, int seconds = 60)
     {
         var end = DateTime.UtcNow.AddSeconds(seconds);
-        while (DateTime.UtcNow < end) { if (Output.Contains(text)) return true; Thread.Sleep(50); }
+        while (DateTime.UtcNow < end) { if (condition()) return true; Thread.Sleep(20); }
         return false;
     }
 

@@ -27,15 +27,31 @@ public class UICamera : MonoBehaviour
         get { return UnityEngine.Object.FindObjectsOfType(typeof(UICamera)).Cast<UICamera>().Any(c => c.enabled); }
     }
 
-    /// <summary>A tap on the GameObject: OnPress(true), OnPress(false) and OnClick. False when no UI camera takes input.</summary>
+    /// <summary>
+    /// A tap on the GameObject: OnPress(true), OnPress(false) and OnClick. False when no UI camera
+    /// takes input, or when a collider of a panel drawn above the object's panel catches the touch
+    /// (as a dialog's input block does).
+    /// </summary>
     public static bool Tap(GameObject go)
     {
-        if (go == null || !go.activeInHierarchy || !TakesInput) return false;
+        if (go == null || !go.activeInHierarchy || !TakesInput || IsCovered(go)) return false;
         hoveredObject = go;
         Notify(go, "OnPress", true);
         Notify(go, "OnPress", false);
         Notify(go, "OnClick", null);
         return true;
+    }
+
+    private static bool IsCovered(GameObject go)
+    {
+        var panel = NGUITools.FindInParents<UIPanel>(go);
+        int depth = panel != null ? panel.depth : 0;
+        return UnityEngine.Object.FindObjectsOfType(typeof(BoxCollider)).Cast<BoxCollider>().Any(box =>
+        {
+            if (!box.enabled || box.gameObject == go) return false;
+            var other = NGUITools.FindInParents<UIPanel>(box.gameObject);
+            return other != null && other != panel && other.depth > depth && !go.transform.IsChildOf(other.transform);
+        });
     }
 
     public static void Notify(GameObject go, string funcName, object obj)
