@@ -336,7 +336,7 @@ public static class MainScene
 
     private static ACEUIDialog OfferDialog()
     {
-        var dialog = Dialog<ModeOfferDialog>(true, d => Set(d, "m_ParticleEmitters", new ParticleEmitter[0]));
+        var dialog = Dialog<ModeOfferDialog>(true);
         var mode = Cell<GameModeItem>();
         Set(dialog, "m_GameMode1", Instantiated(mode, dialog.gameObject, "GameMode1"));
         Set(dialog, "m_GameMode2", Instantiated(mode, dialog.gameObject, "GameMode2"));
@@ -397,6 +397,8 @@ public static class MainScene
             var label = Field(typeof(T), "m_ConfirmationLabel", false) ?? Field(typeof(T), "m_ButtonTitleLabel");
             label.SetValue(dialog, Child<UILabel>(button, "ConfirmationLabel"));
         }
+        var particles = Field(typeof(T), "m_ParticleEmitters", false);
+        if (particles != null) particles.SetValue(dialog, new[] { Child<ParticleEmitter>(dialog, "Particles") });
         if (setup != null) setup(dialog);
         Wire(dialog);
         PlayerLoop.MakeAsset(go);

@@ -32,7 +32,7 @@ public class MainScreenTests : EngineTest
     [Fact]
     public void AchievementShowsEveryThresholdOfCorrectAnswersAndDismissingGivesTheReward()
     {
-        var screen = Player.Play(DataPath, Rounds(50, "tap ThatButton", "tap AchievementDialog/CloseButton", "tap NextButton"));
+        var screen = Player.Play(DataPath, Rounds(50, "tap ModeOfferDialog/CloseButton", "tap ThatButton", "tap AchievementDialog/CloseButton", "tap NextButton"));
         Assert.Contains("AchievementDialog/TitleLabel: Level 1!", screen);
         Assert.Contains("AchievementDialog/CaptionLabel: 20 correct answers", screen);
         Assert.Contains("AchievementDialog/RewardLabel: +3¶", screen);
