@@ -134,12 +134,19 @@ public static class MainScene
         {
             quest(typeof(ConnectFacebookQuest), Quest.QuestType.Once, "connect", 50, 1),
             quest(typeof(LikeOnFacebookQuest), Quest.QuestType.Once, "like", 20, 1),
-            quest(typeof(InviteFriendsQuest), Quest.QuestType.Daily, "invite", 10, 1),
+            Invite(quest(typeof(InviteFriendsQuest), Quest.QuestType.Daily, "invite", 10, 1)),
             quest(typeof(RateUsQuest), Quest.QuestType.Once, "rate", 30, 1),
             quest(typeof(WatchVideoQuest), Quest.QuestType.Daily, "watchvideo", 15, 5),
             quest(typeof(ClickAdQuest), Quest.QuestType.Daily, "clickad", 5, 3),
         });
         return handler;
+    }
+
+    private static Quest Invite(Quest quest)
+    {
+        Set(quest, "m_MinInviteForQuestComplete", 1);
+        Set(quest, "m_MaxReward", 50);
+        return quest;
     }
 
     private static ACEUIScreen Screen<T>(Component parent, string name, string titleKey) where T : Component
@@ -219,25 +226,22 @@ public static class MainScene
         var screen = Screen<OverviewScreen>(screens, "OverviewScreen", "overview.title");
         var overview = screen.GetComponent<OverviewScreen>();
         Button(screen, "CoinsPlusButton", overview, "OnCoinsClickedPlus");
+        Add<UserListener>(screen.gameObject, "m_CoinsLabel", Child<UILabel>(screen, "CoinsLabel"));
         Button(screen, "CoinsButton", overview, "OnCoinsClickedBig");
         var tabs = new List<GameObject>();
         foreach (var name in new[] { "Shop", "Write", "MyQuestions", "Quests" })
         {
-            var content = Node(name + "Tab", screen, name == "Shop");
+            var content = Node(name + "Tab", screen);
             var toggle = Child<UIToggle>(screen, name + "TabButton", "group", 2, "startsActive", name == "Shop");
             Add<UIWidget>(toggle.gameObject);
-            var t = toggle;
-            toggle.onChange.Add(new EventDelegate(() =>
-            {
-                content.SetActive(t.value);
-                if (t.value) content.SendMessage("OnTabSelected", SendMessageOptions.DontRequireReceiver);
-            }));
+            Add<UIToggledObjects>(toggle.gameObject).activate.Add(content);
             tabs.Add(toggle.gameObject);
         }
         Set(overview, "m_Tabs", tabs);
         BuildShopTab(screen.transform.Find("ShopTab").gameObject);
         BuildWriteTab(screen.transform.Find("WriteTab").gameObject);
-        BuildMyQuestionsTab(screen.transform.Find("MyQuestionsTab").gameObject, quests);
+        var myQuestions = BuildMyQuestionsTab(screen.transform.Find("MyQuestionsTab").gameObject, quests);
+        tabs[2].GetComponent<UIToggle>().onChange.Add(new EventDelegate(myQuestions, "OnTabSelected"));
         Add<QuestsTable>(screen.transform.Find("QuestsTab").gameObject, "m_CellPrefab", Cell<QuestTableItem>(), "m_SelectionMode", ACE.UI.ACEUITableSelectionMode.None);
         return screen;
     }
@@ -270,13 +274,14 @@ public static class MainScene
         Button(write, "InfoButton", write, "OnInfoClicked");
     }
 
-    private static void BuildMyQuestionsTab(GameObject tab, WIQuestHandler quests)
+    private static MyQuestionsTab BuildMyQuestionsTab(GameObject tab, WIQuestHandler quests)
     {
         var connect = (ConnectFacebookQuest)((List<Quest>)Get(quests, "m_Quests")).Find(q => q is ConnectFacebookQuest);
         var myQuestions = Add<MyQuestionsTab>(tab, "m_ConnectFacebookQuest", connect);
         Set(myQuestions, "m_ConnectToFBButton", Button(myQuestions, "ConnectButton", myQuestions, "OnConnectFBClicked"));
         Button(myQuestions, "InfoButton", myQuestions, "OnInfoClicked");
         Add<QuestionTable>(Node("Questions", tab), "m_CellPrefab", Cell<QuestionTableItem>(), "m_SelectionMode", ACE.UI.ACEUITableSelectionMode.None);
+        return myQuestions;
     }
 
     /// <summary>A table cell prefab (an asset outside the scene) with its widgets.</summary>
@@ -351,7 +356,7 @@ public static class MainScene
             var streak = new List<GameObject>();
             var tabs = new List<GameObject>();
             var freeTab = Node("FreeCoinsTab", d);
-            var storeTab = Node("StoreTab", d, false);
+            var storeTab = Node("StoreTab", d);
             for (int day = 1; day <= 5; day++)
             {
                 var dayObject = Node("Day" + day, freeTab);
@@ -363,13 +368,8 @@ public static class MainScene
             foreach (var content in new[] { freeTab, storeTab })
             {
                 var toggle = Child<UIToggle>(d, content.name + "Button", "group", 3, "startsActive", content == freeTab);
-                var c = content;
-                var t = toggle;
-                toggle.onChange.Add(new EventDelegate(() =>
-                {
-                    c.SetActive(t.value);
-                    if (t.value && c == storeTab) d.SendMessage("OnStoreTabSelected");
-                }));
+                Add<UIToggledObjects>(toggle.gameObject).activate.Add(content);
+                if (content == storeTab) toggle.onChange.Add(new EventDelegate(d, "OnStoreTabSelected"));
                 tabs.Add(toggle.gameObject);
             }
             Add<CoinPacksTable>(Node("CoinPacks", storeTab), "m_CellPrefab", Cell<CoinPackTableItem>(), "m_SelectionMode", ACE.UI.ACEUITableSelectionMode.None,

@@ -127,6 +127,27 @@ public class UIToggle : MonoBehaviour
     }
 }
 
+/// <summary>Activates and deactivates objects with the state of the toggle beside it (tabs).</summary>
+public class UIToggledObjects : MonoBehaviour
+{
+    public List<GameObject> activate = new List<GameObject>();
+    public List<GameObject> deactivate = new List<GameObject>();
+
+    private void Awake()
+    {
+        var toggle = GetComponent<UIToggle>();
+        EventDelegate.Add(toggle.onChange, Toggle);
+    }
+
+    public void Toggle()
+    {
+        bool value = UIToggle.current.value;
+        if (!enabled) return;
+        foreach (var go in activate) if (go != null) go.SetActive(value);
+        foreach (var go in deactivate) if (go != null) go.SetActive(!value);
+    }
+}
+
 public class UIInput : MonoBehaviour
 {
     public static UIInput current;
