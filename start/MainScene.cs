@@ -376,6 +376,7 @@ public static class MainScene
                 "m_LoadingWidget", Child<UIWidget>(storeTab.transform, "Loading"));
             ((UIWidget)Get(storeTab.transform.Find("CoinPacks").GetComponent<CoinPacksTable>(), "m_LoadingWidget")).gameObject.SetActive(false);
             Set(d, "m_DayStreakObjects", streak);
+            Set(d, "m_IsReuseable", true);
             Set(d, "m_Tabs", tabs);
         });
         return dialog;

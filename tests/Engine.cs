@@ -18,14 +18,15 @@ public abstract class EngineTest : IDisposable
         Directory.CreateDirectory(DataPath);
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
         Environment.SetEnvironmentVariable("UNITY_LOG", "0");
+        Debug.ThrowExceptions = false;
         PlayerLoop.Reset();
         Debug.ThrowExceptions = true;
     }
 
     public void Dispose()
     {
-        PlayerLoop.Reset();
         Debug.ThrowExceptions = false;
+        PlayerLoop.Reset();
         try { Directory.Delete(DataPath, true); } catch (IOException) { }
     }
 
