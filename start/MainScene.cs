@@ -125,7 +125,7 @@ public static class MainScene
             Set(q, "m_IconName", "ic_quest_" + key); Set(q, "m_Color", new Color(0.2f, 0.6f, 0.9f)); Set(q, "m_RewardAmount", reward); Set(q, "m_MaxRepeatCount", repeat);
             return q;
         };
-        Set(handler, "m_DailyQuestionQuest", quest(typeof(DailyQuestionQuest), Quest.QuestType.Daily, "dailyquestion", 10, 1));
+        Set(handler, "m_DailyQuestionQuest", quest(typeof(DailyQuestionQuest), Quest.QuestType.Daily, "dailyquestion", 1, 1));
         var share = quest(typeof(ShareOnFacebookQuest), Quest.QuestType.Daily, "share", 5, 3);
         Set(share, "m_RepeatCountTilLessReward", 2);
         Set(share, "m_LessRewardAmount", 2);

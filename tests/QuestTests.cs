@@ -1,0 +1,44 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Job 11: quests.</summary>
+public class QuestTests : EngineTest
+{
+    [Fact]
+    public void QuestsTabListsTheQuestsAndDoingOneGivesItsCoinsAndOnceQuestsLeave()
+    {
+        var screen = Player.Play(DataPath, "tap ShopButton", "tap QuestsTabButton", "tap QuestTableItem1", "tap QuestTableItem1", "tap QuestTableItem1");
+        Assert.Contains("QuestTableItem6/TitleLabel: Click an ad", screen);
+        Assert.Contains("QuestTableItem3/DescriptionLabel: 10 coins a friend, up to 50.", screen);
+        Assert.Contains("OverviewScreen/CoinsLabel: 50", screen);
+        Assert.Contains("[open] https://www.facebook.com/", screen);
+        Assert.Contains("OverviewScreen/CoinsLabel: 70", screen);
+        Assert.Contains("OverviewScreen/CoinsLabel: 100", screen);
+        var last = screen.Substring(screen.LastIndexOf("QuestTableItem1/TitleLabel"));
+        Assert.StartsWith("QuestTableItem1/TitleLabel: Invite friends", last);
+    }
+
+    [Fact]
+    public void DailyStreakGrowsOnTheNextDayAndEndsAfterADayMissed()
+    {
+        var quest = Make<DailyQuestionQuest>(q => { Set(q, "m_Type", Quest.QuestType.Daily); Set(q, "m_RewardAmount", 1); Set(q, "m_MaxRepeatCount", 1); });
+        int reward = 0;
+        quest.OnQuestComplete += (q, r) => reward = r;
+        quest.VerifyAvailablity();
+        quest.Click();
+        Assert.Equal(1, reward);
+        Assert.Equal(1, quest.CurrentDailyConsecutiveCount);
+        quest.Click();
+        Assert.Equal(1, quest.CurrentDailyConsecutiveCount);
+
+        Set(quest, "m_FirstCompleteTime", DateTime.Now.AddHours(-13));
+        quest.Click();
+        Assert.Equal(2, reward);
+        Assert.Equal(2, quest.CurrentDailyConsecutiveCount);
+
+        Set(quest, "m_FirstCompleteTime", DateTime.Now.AddHours(-30));
+        quest.Click();
+        Assert.Equal(1, quest.CurrentDailyConsecutiveCount);
+    }
+}
