@@ -345,6 +345,7 @@ public class ACELocalizationManager : ACEMonoSingleton<ACELocalizationManager>
 		}
 
 		this.m_TextDataBase.Clear();
+		m_SelectedLanguage = language.SystemLanguage;
 
 		string fileContent           = language.FileContent;
 		int xsdComponentLength = "</xsd:schema>".Length;

@@ -284,7 +284,9 @@ public class MainScreen : ACEMonoBehaviour, IACEScreen, IStorable
 		var colorTween = TweenColor.Begin(m_BackgroundTexture.gameObject, m_BackgroundFadeDuration, ACESetting<GameSettings>.Instance.ThemeColor);
 		EventDelegate.Add(colorTween.onFinished, () => m_BackgroundColorBinding.enabled = true, true);
 
-		PrepareNextQuestion();
+		// A current question restored from storage is shown before the next one is taken
+		if (m_CurrentQuestion == null)
+			PrepareNextQuestion();
 
 		// Use current question
 		if (m_CurrentQuestion == null)

@@ -51,7 +51,11 @@ public class PushNotificationsAndroid
         ScheduledNotifications.Add(new LocalNotification { Message = message, DelayInSeconds = seconds });
         Console.WriteLine("[notification in " + seconds + "s] " + message);
     }
-    public void clearLocalNotifications() { ScheduledNotifications.Clear(); }
+    public void clearLocalNotifications()
+    {
+        if (ScheduledNotifications.Count > 0) Console.WriteLine("[notifications cleared]");
+        ScheduledNotifications.Clear();
+    }
     public string getPushToken()
     {
         var file = Path.Combine(Application.persistentDataPath, "push.token");
