@@ -93,6 +93,7 @@ public static class SceneBuilder
         Add<UIWidget>(go);
         var button = Add<UIButton>(go);
         if (target != null) button.onClick.Add(new EventDelegate(target, method));
+        Add<ACEGAButtonEvent>(go, "m_ButtonName", name);
         return button;
     }
 
