@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -20,7 +22,31 @@ public abstract class EngineTest : IDisposable
         Environment.SetEnvironmentVariable("UNITY_LOG", "0");
         Debug.ThrowExceptions = false;
         PlayerLoop.Reset();
+        ResetStatics();
         Debug.ThrowExceptions = true;
+    }
+
+    /// <summary>
+    /// A new run of the player: the static fields of the game's types start over (cleared, then
+    /// their initializers run again). Types with read-only statics (the stand-ins' caches) are left
+    /// to the engine's reset; the store forgets its items and balances.
+    /// </summary>
+    private static void ResetStatics()
+    {
+        const BindingFlags statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        foreach (var type in typeof(ACEStorage).Assembly.GetTypes())
+        {
+            var fields = type.GetFields(statics).Where(f => !f.IsLiteral).ToList();
+            if (type.ContainsGenericParameters || fields.Count == 0 || fields.Any(f => f.IsInitOnly)) continue;
+            foreach (var field in fields) field.SetValue(null, null);
+            if (type.TypeInitializer == null) continue;
+            var initializer = new DynamicMethod("Reinitialize" + type.Name, null, Type.EmptyTypes, type.Module, true);
+            var il = initializer.GetILGenerator();
+            il.Emit(OpCodes.Call, type.TypeInitializer);
+            il.Emit(OpCodes.Ret);
+            initializer.Invoke(null, null);
+        }
+        Soomla.Store.StoreInfo.Reset();
     }
 
     public void Dispose()
