@@ -142,17 +142,17 @@ public abstract class ACEAchievement : ACEMonoBehaviour {
 			ProgressPercentage = 100;
 
 			var prevLevel = CurrentLevel;
-			m_CurrentLevel++;
+			var nextLevel = prevLevel + 1;
 
 			Debug.Log("Completed achievement '" + ClassName + "'! \n Completed level '" + prevLevel + "' of '" + MaxLevel + "'.", CachedGameObject);
 
-			if(m_CurrentLevel > MaxLevel) {
+			if(nextLevel > MaxLevel) {
 				CurrentLevel = MaxLevel;
 				IsPermanentlyCompleted = true;
 				OnCompleted(prevLevel, MaxLevel);
 			} else {
 				ProgressPercentage = 0;
-				CurrentLevel = m_CurrentLevel;
+				CurrentLevel = nextLevel;
 				OnCompleted(prevLevel, MaxLevel);
 				Validate();
 			}

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): the player loop. It keeps the live objects, calls
-// the lifecycle messages as Unity does (Awake, OnEnable, Start, Update, LateUpdate, OnDisable,
+// the lifecycle messages as Unity does (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable,
 // OnDestroy, application messages), runs coroutines and loads levels through registered builders.
 using System;
 using System.Collections;
@@ -93,6 +93,7 @@ namespace UnityEngine
             Action action;
             while (s_MainThread.TryDequeue(out action)) action();
             RunStarts();
+            foreach (var b in ActiveBehaviours()) if (b.m_Started) Lifecycle.Call(b, "FixedUpdate");
             foreach (var b in ActiveBehaviours()) if (b.m_Started) Lifecycle.Call(b, "Update");
             Coroutines.Step(false);
             RunStarts();
