@@ -23,6 +23,11 @@ public class ServerTests : EngineTest
         return result;
     }
 
+    private static void Settle()
+    {
+        for (int i = 0; i < 3000 && (i < 2 || PlayerLoop.HasPendingWork); i++) { System.Threading.Thread.Sleep(1); PlayerLoop.Frame(0.02f); }
+    }
+
     [Fact]
     public void QuestionsComeInPagesAndAnswersChangeTheCountsOfTheNextDownload()
     {
@@ -38,7 +43,7 @@ public class ServerTests : EngineTest
 
             var question = first.Item3[0];
             Server.submitAnswersAndVotes(new List<QuestionAnswerAndVote> { new QuestionAnswerAndVote("en", question, true, 1), new QuestionAnswerAndVote("en", question, false, 2) });
-            PlayerLoop.Run(0.5f);
+            Settle();
             var counted = Await<Tuple<string, string, List<Question>>>(done => Server.getQuestions("en", "mode.history", "", "", (ok, latest, restart, q) => done(Tuple.Create(latest, restart, q)))).Item3[0];
             Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { counted.YesCount, counted.NoCount, counted.Group.YesCount, counted.Group.NoCount });
             Assert.Equal(50, counted.YesPercentageGroup);
@@ -51,7 +56,7 @@ public class ServerTests : EngineTest
         using (Service())
         {
             Server.submitQuestion("en", "fb-1", "Owls can turn their heads far.", "Owls have no neck.", 0);
-            PlayerLoop.Run(0.5f);
+            Settle();
             var mine = Await<List<Question>>(done => Server.getUserQuestions("en", "fb-1", (ok, q) => done(q)));
             Assert.False(Assert.Single(mine).IsApproved);
             Assert.Empty(Await<List<Question>>(done => Server.getUserQuestions("en", "fb-2", (ok, q) => done(q))));
