@@ -22,6 +22,18 @@ public class WriteTests : EngineTest
     }
 
     [Fact]
+    public void WithoutAConnectionTheQuestionIsNotSentAndItsDialogSays()
+    {
+        using (var player = new Player(DataPath, offline: true))
+        {
+            player.Send("tap ShopButton", "tap WriteTabButton", "type GiftInput cats can purr", "type CurseInput cats can fly", "tap SubmitButton");
+            var screen = player.Finish();
+            Assert.Contains("MessageDialogLight/TitleLabel: No internet", screen);
+            Assert.DoesNotContain("BuyItemDialog", screen);
+        }
+    }
+
+    [Fact]
     public void SigningInConnectsTheAccountOnceAndMyQuestionsComeFromTheService()
     {
         var first = Player.Play(DataPath, "tap ShopButton", "tap MyQuestionsTabButton", "tap ConnectButton", "tap WriteTabButton",

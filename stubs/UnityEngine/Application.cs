@@ -25,7 +25,13 @@ namespace UnityEngine
         public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return false; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        /// <summary>Reachable, unless set otherwise (or named in INTERNET_REACHABILITY, e.g. NotReachable).</summary>
+        public static NetworkReachability internetReachability { get; set; } = InitialReachability();
+        private static NetworkReachability InitialReachability()
+        {
+            NetworkReachability reachability;
+            return Enum.TryParse(Environment.GetEnvironmentVariable("INTERNET_REACHABILITY"), out reachability) ? reachability : NetworkReachability.ReachableViaLocalAreaNetwork;
+        }
         public static int loadedLevel { get { return PlayerLoop.LoadedLevel; } }
 
         /// <summary>The folder in PERSISTENT_DATA_PATH, else one under the user's local application data.</summary>
