@@ -64,12 +64,6 @@ public static class FB
         Answer(callback, new FBResult(JsonConvert.SerializeObject(new { is_logged_in = true, user_id = s_Session.UserId, granted_permissions = s_Session.Permissions })));
     }
 
-    public static void Logout()
-    {
-        s_Session = null;
-        if (File.Exists(SessionFile)) File.Delete(SessionFile);
-    }
-
     public static void API(string query, HttpMethod method, FacebookDelegate callback = null, WWWForm formData = null)
     {
         if (s_Session == null) { Answer(callback, new FBResult(string.Empty, "An active access token must be used to query information about the current user.")); return; }

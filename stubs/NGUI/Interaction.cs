@@ -19,7 +19,6 @@ public class UICamera : MonoBehaviour
     public static OnScreenResize onScreenResize;
     public static GameObject genericEventHandler;
     public static GameObject hoveredObject;
-    public static GameObject currentTouch;
 
     /// <summary>True while an enabled UI camera takes input.</summary>
     public static bool TakesInput
@@ -99,7 +98,6 @@ public class UIToggle : MonoBehaviour
         }
     }
 
-    public static UIToggle GetActiveToggle(int group) { return list.FirstOrDefault(t => t.group == group && t.mIsActive); }
 
     private void OnEnable() { list.Add(this); }
     private void OnDisable() { list.Remove(this); }
@@ -150,21 +148,17 @@ public class UIToggledObjects : MonoBehaviour
 
 public class UIInput : MonoBehaviour
 {
-    public static UIInput current;
     public UILabel label;
     [SerializeField] protected string mValue = string.Empty;
     [SerializeField] protected string mDefaultText = string.Empty;
-    public List<EventDelegate> onChange = new List<EventDelegate>();
 
     public string value
     {
         get { return mValue; }
         set
         {
-            if (mValue == (value ?? string.Empty)) return;
             mValue = value ?? string.Empty;
             if (label != null) label.text = string.IsNullOrEmpty(mValue) ? mDefaultText : mValue;
-            current = this; EventDelegate.Execute(onChange); current = null;
         }
     }
     public string defaultText
@@ -187,9 +181,6 @@ public class EventDelegate
     public EventDelegate() { }
     public EventDelegate(Callback call) { mCallback = call; }
     public EventDelegate(MonoBehaviour target, string methodName) { mTarget = target; mMethodName = methodName; }
-
-    public MonoBehaviour target { get { return mTarget; } }
-    public string methodName { get { return mMethodName; } }
 
     public void Execute()
     {
@@ -231,7 +222,6 @@ public class EventDelegate
         list.Clear();
         return Add(list, callback);
     }
-    public static bool Remove(List<EventDelegate> list, Callback callback) { return list.RemoveAll(d => d.mCallback == callback) > 0; }
 }
 
 /// <summary>A property or field of a component, by name.</summary>

@@ -17,7 +17,6 @@ public abstract class UITweener : MonoBehaviour
     [NonSerialized] private float mFactor;
     [NonSerialized] private float mDelayLeft;
 
-    public float tweenFactor { get { return mFactor; } }
 
     protected abstract void OnUpdate(float factor, bool isFinished);
 
@@ -33,7 +32,6 @@ public abstract class UITweener : MonoBehaviour
         OnUpdate(f, isFinished);
     }
 
-    public void ResetToBeginning() { mFactor = 0f; mDelayLeft = delay; Sample(0f, false); }
 
     private void Update()
     {
@@ -121,7 +119,6 @@ public class UITable : MonoBehaviour
     public delegate void OnReposition();
     public OnReposition onReposition;
     public Vector2 padding = Vector2.zero;
-    public bool repositionNow;
 
     public List<Transform> GetChildList()
     {
@@ -142,7 +139,6 @@ public class UITable : MonoBehaviour
     }
 
     private void Start() { Reposition(); }
-    private void LateUpdate() { if (repositionNow) { repositionNow = false; Reposition(); } }
 }
 
 public class UIScrollView : MonoBehaviour
@@ -239,5 +235,4 @@ public static class NGUITools
         return null;
     }
 
-    public static void SetActive(GameObject go, bool state) { if (go != null) go.SetActive(state); }
 }

@@ -23,7 +23,6 @@ namespace UnityEngine
 
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
         public static int targetFrameRate { get; set; } = -1;
         /// <summary>Reachable, unless set otherwise (or named in INTERNET_REACHABILITY, e.g. NotReachable).</summary>
         public static NetworkReachability internetReachability { get; set; } = InitialReachability();
@@ -32,7 +31,6 @@ namespace UnityEngine
             NetworkReachability reachability;
             return Enum.TryParse(Environment.GetEnvironmentVariable("INTERNET_REACHABILITY"), out reachability) ? reachability : NetworkReachability.ReachableViaLocalAreaNetwork;
         }
-        public static int loadedLevel { get { return PlayerLoop.LoadedLevel; } }
 
         /// <summary>The folder in PERSISTENT_DATA_PATH, else one under the user's local application data.</summary>
         public static string persistentDataPath
@@ -71,11 +69,8 @@ namespace UnityEngine
         /// <summary>There is no browser: the address is printed for the player.</summary>
         public static void OpenURL(string url)
         {
-            OpenedUrls.Add(url);
             Console.WriteLine("[open] " + url);
         }
-        /// <summary>Every address opened so far, in order.</summary>
-        public static readonly List<string> OpenedUrls = new List<string>();
 
         public static void Quit()
         {
@@ -97,15 +92,12 @@ namespace UnityEngine
                 return File.ReadAllText(file).Trim();
             }
         }
-        public static string deviceModel { get { return "Stand-in device"; } }
-        public static string operatingSystem { get { return "Android OS (stand-in)"; } }
     }
 
     public static class Screen
     {
         public static int width { get; set; } = 640;
         public static int height { get; set; } = 1136;
-        public static float dpi { get { return 326f; } }
     }
 
     public static class Resources
@@ -125,7 +117,6 @@ namespace UnityEngine
             var o = Load(path);
             return o != null && type.IsInstanceOfType(o) ? o : null;
         }
-        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
         public static void UnloadAsset(Object asset) { }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }
         internal static void Clear() { s_Assets.Clear(); }
@@ -136,7 +127,6 @@ namespace UnityEngine
     {
         /// <summary>When set (tests), an exception in a script is thrown on instead of only logged.</summary>
         public static bool ThrowExceptions { get; set; }
-        public static bool isDebugBuild { get { return true; } }
         private static void Write(string kind, object message)
         {
             if (Environment.GetEnvironmentVariable("UNITY_LOG") == "0") return;
@@ -160,7 +150,6 @@ namespace UnityEngine
         /// <summary>Presses a key for the next frame (the start's back action).</summary>
         public static void PressKey(KeyCode key) { s_Down.Add(key); }
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
-        public static bool GetKey(KeyCode key) { return s_Down.Contains(key); }
         internal static void EndFrame() { s_Down.Clear(); }
     }
 
@@ -175,7 +164,6 @@ namespace UnityEngine
     {
         public int cullingMask = -1;
         public bool orthographic;
-        public float orthographicSize = 1f;
         /// <summary>The enabled camera tagged MainCamera.</summary>
         public static Camera main
         {

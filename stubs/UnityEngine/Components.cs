@@ -13,18 +13,14 @@ namespace UnityEngine
     public class AudioClip : Object { }
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
-        public float volume = 1f;
         /// <summary>The clips played so far, the last one last.</summary>
         public readonly List<AudioClip> Played = new List<AudioClip>();
         public void PlayOneShot(AudioClip clip) { Played.Add(clip); }
-        public void Play() { Played.Add(clip); }
     }
 
     public class Font : Object { }
     public class Shader : Object
     {
-        public static Shader Find(string name) { return new Shader { name = name }; }
     }
     public class Texture : Object
     {
@@ -103,7 +99,6 @@ namespace UnityEngine
             get { return m_Material ?? (m_Material = new Material((Shader)null)); }
             set { m_Material = value; }
         }
-        public Material sharedMaterial { get { return material; } set { material = value; } }
     }
 
     public class LineRenderer : Renderer
@@ -146,7 +141,6 @@ namespace UnityEngine
         public float normalizedTime;
         public float length;
         public int nameHash;
-        public bool IsName(string name) { return nameHash == name.GetHashCode(); }
     }
 
     /// <summary>
@@ -207,7 +201,6 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args) { Debug.Log("[java] " + m_ClassName + "." + methodName); }
         public ReturnType Call<ReturnType>(string methodName, params object[] args) { return Answer<ReturnType>(); }
         public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return Answer<ReturnType>(); }
-        public void CallStatic(string methodName, params object[] args) { }
         public FieldType Get<FieldType>(string fieldName) { return Answer<FieldType>(); }
         public FieldType GetStatic<FieldType>(string fieldName) { return Answer<FieldType>(); }
         private T Answer<T>()

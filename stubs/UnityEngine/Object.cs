@@ -34,17 +34,11 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return !IsNull(o); }
 
         public static Object Instantiate(Object original) { return Cloner.Instantiate(original); }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original); }
 
         public static void Destroy(Object obj) { PlayerLoop.DestroyAtEndOfFrame(obj); }
         public static void Destroy(Object obj, float delay) { PlayerLoop.DestroyAtEndOfFrame(obj); }
         public static void DestroyImmediate(Object obj) { PlayerLoop.DestroyNow(obj); }
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { PlayerLoop.DestroyNow(obj); }
-        public static void DontDestroyOnLoad(Object obj)
-        {
-            var go = obj as GameObject ?? (obj is Component ? ((Component)obj).gameObject : null);
-            if (go != null) go.m_KeepOnLoad = true;
-        }
 
         /// <summary>The first live component of the type on an active GameObject, as Unity returns it.</summary>
         public static Object FindObjectOfType(Type type)
@@ -65,10 +59,8 @@ namespace UnityEngine
         internal readonly List<Component> m_Components = new List<Component>();
         internal bool m_ActiveSelf = true;
         internal bool m_IsAsset;
-        internal bool m_KeepOnLoad;
         private Transform m_Transform;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -77,10 +69,6 @@ namespace UnityEngine
             m_Components.Add(m_Transform);
             PlayerLoop.Register(this);
             PlayerLoop.Register(m_Transform);
-        }
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (var t in components) AddComponent(t);
         }
 
         public Transform transform { get { return m_Transform; } }
@@ -152,7 +140,6 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) { return m_Components.FirstOrDefault(c => !c.m_Destroyed && type.IsInstanceOfType(c)); }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-        public Component GetComponent(string type) { return m_Components.FirstOrDefault(c => c.GetType().Name == type); }
         public Component[] GetComponents(Type type) { return m_Components.Where(c => !c.m_Destroyed && type.IsInstanceOfType(c)).ToArray(); }
         public T[] GetComponents<T>() { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
 
@@ -169,15 +156,6 @@ namespace UnityEngine
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
-        public T GetComponentInParent<T>()
-        {
-            for (var t = m_Transform; t != null; t = t.parent)
-            {
-                var c = t.gameObject.GetComponent(typeof(T));
-                if (c != null) return (T)(object)c;
-            }
-            return default(T);
-        }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
@@ -203,10 +181,6 @@ namespace UnityEngine
                 Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
         }
 
-        public static GameObject Find(string name)
-        {
-            return PlayerLoop.LiveGameObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
-        }
     }
 
     public class Component : Object
@@ -227,7 +201,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
         public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return m_GameObject.GetComponentsInChildren(type, includeInactive); }
-        public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
         public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
@@ -260,22 +233,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine); }
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine((IEnumerator)Lifecycle.Find(GetType(), methodName, 0).Invoke(this, null));
-        }
-        public void StopAllCoroutines() { Coroutines.StopAll(this); }
-        public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine); }
-        public void Invoke(string methodName, float time)
-        {
-            StartCoroutine(InvokeLater(methodName, time));
-        }
-        private IEnumerator InvokeLater(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Lifecycle.Send(this, methodName, null);
-        }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class Transform : Component, IEnumerable
@@ -306,7 +263,6 @@ namespace UnityEngine
             go.ApplyActivation(before);
         }
 
-        public Transform root { get { var t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
         public int childCount { get { return m_Children.Count; } }
         public Transform GetChild(int index) { return m_Children[index]; }
         public Transform FindChild(string name) { return Find(name); }
@@ -321,7 +277,6 @@ namespace UnityEngine
             return t;
         }
         public bool IsChildOf(Transform other) { for (var t = this; t != null; t = t.m_Parent) if (t == other) return true; return false; }
-        public int GetSiblingIndex() { return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this); }
         public IEnumerator GetEnumerator() { return m_Children.ToList().GetEnumerator(); }
 
         public Vector3 lossyScale

@@ -69,10 +69,10 @@ namespace UnityEngine
             return s_PendingLoad;
         }
 
-        /// <summary>Loads a level now: every object not kept on load is destroyed, then the builder runs.</summary>
+        /// <summary>Loads a level now: every object of the scene is destroyed, then the builder runs.</summary>
         public static void LoadLevel(int index)
         {
-            foreach (var go in LiveGameObjects().Where(g => g.transform.parent == null && !g.m_KeepOnLoad && !g.m_IsAsset))
+            foreach (var go in LiveGameObjects().Where(g => g.transform.parent == null && !g.m_IsAsset))
                 DestroyNow(go);
             LoadedLevel = index;
             Action builder;
@@ -279,7 +279,6 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -387,7 +386,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float realtimeSinceStartup { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
 
@@ -396,9 +394,8 @@ namespace UnityEngine
             unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
-            realtimeSinceStartup += dt;
             frameCount++;
         }
-        internal static void Reset() { deltaTime = 0; time = 0; realtimeSinceStartup = 0; timeScale = 1f; frameCount = 0; }
+        internal static void Reset() { deltaTime = 0; time = 0; timeScale = 1f; frameCount = 0; }
     }
 }

@@ -22,8 +22,6 @@ namespace UnityEngine
         public static int PendingRequests { get { return s_Pending; } }
 
         public WWW(string url) : this(url, null, null) { }
-        public WWW(string url, WWWForm form) : this(url, form.data, new Hashtable(form.headers)) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Hashtable headers)
         {
             this.url = url;
