@@ -64,7 +64,6 @@ namespace UnityEngine
         }
 
         public static AsyncOperation LoadLevelAsync(int index) { return PlayerLoop.LoadLevelAsync(index); }
-        public static void LoadLevel(int index) { PlayerLoop.LoadLevel(index); }
 
         /// <summary>There is no browser: the address is printed for the player.</summary>
         public static void OpenURL(string url)
@@ -163,7 +162,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public int cullingMask = -1;
-        public bool orthographic;
         /// <summary>The enabled camera tagged MainCamera.</summary>
         public static Camera main
         {
@@ -186,6 +184,5 @@ namespace UnityEngine
     {
         internal readonly Type m_Type0, m_Type1;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
     }
 }

@@ -39,7 +39,6 @@ namespace UnityEngine
             this.width = width; this.height = height; m_Format = format;
         }
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
-        public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }
 
         public byte[] EncodeToPNG()
@@ -86,7 +85,6 @@ namespace UnityEngine
         public int renderQueue = 3000;
         public Shader shader;
         public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; renderQueue = source.renderQueue; }
     }
 
     public class Renderer : Component
@@ -166,7 +164,6 @@ namespace UnityEngine
             m_Current = stateName;
             m_Time = normalizedTime * m_States[stateName].Length;
         }
-        public void Play(string stateName) { Play(stateName, -1, 0f); }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
         {
@@ -190,7 +187,6 @@ namespace UnityEngine
     public class ScriptableObject : Object
     {
         public static T CreateInstance<T>() where T : ScriptableObject { return (T)Activator.CreateInstance(typeof(T), true); }
-        public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
     }
 
     /// <summary>There is no Java here: a call does nothing and answers the default of its type.</summary>

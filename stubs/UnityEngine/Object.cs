@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public virtual string name { get { return m_Name; } set { m_Name = value; } }
 
-        public int GetInstanceID() { return m_InstanceId; }
 
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
         public override bool Equals(object other) { return other is Object && this == (Object)other; }
@@ -36,9 +35,7 @@ namespace UnityEngine
         public static Object Instantiate(Object original) { return Cloner.Instantiate(original); }
 
         public static void Destroy(Object obj) { PlayerLoop.DestroyAtEndOfFrame(obj); }
-        public static void Destroy(Object obj, float delay) { PlayerLoop.DestroyAtEndOfFrame(obj); }
         public static void DestroyImmediate(Object obj) { PlayerLoop.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { PlayerLoop.DestroyNow(obj); }
 
         /// <summary>The first live component of the type on an active GameObject, as Unity returns it.</summary>
         public static Object FindObjectOfType(Type type)
@@ -158,7 +155,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
@@ -168,9 +164,7 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
         {
             bool received = false;
@@ -193,21 +187,12 @@ namespace UnityEngine
         public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
         public bool CompareTag(string t) { return m_GameObject.CompareTag(t); }
 
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-        public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
         public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return m_GameObject.GetComponentsInChildren(type, includeInactive); }
-        public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName) { m_GameObject.BroadcastMessage(methodName); }
-        public void BroadcastMessage(string methodName, object parameter) { m_GameObject.BroadcastMessage(methodName, parameter); }
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, parameter, options); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, options); }
     }
 
     public class Behaviour : Component
