@@ -123,8 +123,10 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { req.m_Type0, req.m_Type1 })
-                    if (t != null && !t.IsAbstract && !t.IsAssignableFrom(type) && GetComponent(t) == null) AddComponent(t);
+            {
+                var t = req.m_Type0;
+                if (!t.IsAbstract && !t.IsAssignableFrom(type) && GetComponent(t) == null) AddComponent(t);
+            }
             var c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = this;
             m_Components.Add(c);
