@@ -216,7 +216,6 @@ public class EventDelegate
         list.Add(d);
         return d;
     }
-    public static void Add(List<EventDelegate> list, EventDelegate ev) { list.Add(ev); }
     public static EventDelegate Set(List<EventDelegate> list, Callback callback)
     {
         list.Clear();
@@ -235,7 +234,6 @@ public class PropertyReference
     public PropertyReference(Component target, string fieldName) { mTarget = target; mName = fieldName; }
 
     public Component target { get { return mTarget; } set { mTarget = value; } }
-    public string name { get { return mName; } set { mName = value; } }
 
     private MemberInfo Member()
     {

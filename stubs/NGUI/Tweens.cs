@@ -11,11 +11,9 @@ public abstract class UITweener : MonoBehaviour
     public static UITweener current;
     public Method method = Method.Linear;
     public float duration = 1f;
-    public float delay;
     public bool ignoreTimeScale = true;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
     [NonSerialized] private float mFactor;
-    [NonSerialized] private float mDelayLeft;
 
 
     protected abstract void OnUpdate(float factor, bool isFinished);
@@ -36,7 +34,6 @@ public abstract class UITweener : MonoBehaviour
     private void Update()
     {
         float dt = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
-        if (mDelayLeft > 0) { mDelayLeft -= dt; return; }
         mFactor = duration > 0f ? mFactor + dt / duration : 1f;
         if (mFactor < 1f) { Sample(mFactor, false); return; }
         mFactor = 1f;
@@ -52,7 +49,6 @@ public abstract class UITweener : MonoBehaviour
     {
         var comp = go.GetComponent<T>() ?? go.AddComponent<T>();
         comp.mFactor = 0f;
-        comp.mDelayLeft = 0f;
         comp.duration = duration;
         comp.method = Method.Linear;
         comp.enabled = true;
