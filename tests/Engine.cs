@@ -57,15 +57,7 @@ public abstract class EngineTest : IDisposable
     }
 
     /// <summary>Sets a field as the scene's serialized data would, before the component wakes.</summary>
-    protected static void Set(object target, string field, object value)
-    {
-        for (var t = target.GetType(); t != null; t = t.BaseType)
-        {
-            var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
-        throw new ArgumentException(target.GetType().Name + " has no field " + field);
-    }
+    protected static void Set(object target, string field, object value) { SceneBuilder.Set(target, field, value); }
 
     /// <summary>A component on a new GameObject whose fields are set before it wakes.</summary>
     protected static T Make<T>(Action<T> setup = null, string name = null) where T : Component

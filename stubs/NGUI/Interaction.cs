@@ -186,16 +186,8 @@ public class EventDelegate
     {
         if (mCallback != null) { mCallback(); return; }
         if (mTarget == null || string.IsNullOrEmpty(mMethodName)) return;
-        MethodInfo m = null;
-        for (var t = mTarget.GetType(); t != null && m == null; t = t.BaseType)
-            m = t.GetMethod(mMethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-        if (m == null) { Debug.LogError("EventDelegate: " + mTarget.GetType().Name + " has no method " + mMethodName); return; }
-        try { m.Invoke(mTarget, null); }
-        catch (TargetInvocationException e)
-        {
-            Debug.LogException(e.InnerException);
-            if (Debug.ThrowExceptions) throw new Exception(mMethodName + " failed", e.InnerException);
-        }
+        if (Lifecycle.Find(mTarget.GetType(), mMethodName, 0) == null) { Debug.LogError("EventDelegate: " + mTarget.GetType().Name + " has no method " + mMethodName); return; }
+        Lifecycle.Call(mTarget, mMethodName);
     }
 
     public static void Execute(List<EventDelegate> list)

@@ -30,8 +30,6 @@ public abstract class ACEUITable<T> : ACEMonoBehaviour where T : ACEUITableCell
 
 	protected virtual void Start()
 	{
-		if (m_CellPrefab != null && m_CellPrefab.gameObject.transform.parent == CachedTransform)
-			m_CellPrefab.gameObject.SetActive(false);
 	}
 
 	/// <summary>
