@@ -499,8 +499,12 @@ public class MainScreen : ACEMonoBehaviour, IACEScreen, IStorable
 	/// <param name="filename">Filename.</param>
 	public void OnSave(string filename)
     {
+		// An answered question is not restored
 		if (m_CurrentQuestion == null)
+		{
+			ACEStorage.DeleteValue(this, "m_CurrentQuestion", this);
 			return;
+		}
 
 		if (!(m_CurrentQuestion is SpecialQuestion))
 		{

@@ -3,7 +3,7 @@ public class WatchVideoQuest : Quest
 {
     protected override void OnBeforeClick()
     {
-
+        VerifyAvailablity();
     }
 
     protected override void OnClick()

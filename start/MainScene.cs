@@ -24,6 +24,8 @@ public static class MainScene
 
     public static void Build()
     {
+        // The project's script execution order: LocalDB starts after the main screen has asked for its first questions.
+        PlayerLoop.SetExecutionOrder(typeof(LocalDB), 100);
         var scene = new GameObject("Main");
         scene.SetActive(false);
         var managers = Node("Managers", scene.transform);
@@ -298,6 +300,14 @@ public static class MainScene
             var sale = Node("SaleObject", go);
             Set(cell, "m_SaleObject", sale);
             Set(cell, "m_SaleLabel", Child<UILabel>(sale.transform, "SaleLabel"));
+        }
+        if (cell is QuestionTableItem)
+        {
+            var percentages = Node("PercentageLabelsParent", go);
+            Set(cell, "m_PercentageLabelsParent", percentages);
+            Set(cell, "m_PercentageLabel", Child<UILabel>(percentages.transform, "PercentageLabel"));
+            Set(cell, "m_PercentageValueLabel", Child<UILabel>(percentages.transform, "PercentageValueLabel"));
+            Set(cell, "m_NotApprovedLabel", Child<UILabel>(go.transform, "NotApprovedLabel", "mText", "Waiting for approval"));
         }
         Add<UIButton>(go);
         foreach (var method in new[] { "OnInfoClicked" })

@@ -31,6 +31,9 @@ public static class Program
         PlayerLoop.RegisterLevel(1, MainScene.Build);
         PlayerLoop.LoadLevel(0);
         Settle();
+        // A push notification that opened the game (its payload in PUSH_PAYLOAD) arrives once the game has started.
+        var push = Environment.GetEnvironmentVariable("PUSH_PAYLOAD");
+        if (!string.IsNullOrEmpty(push)) { Pushwoosh.Instance.ReceivePushNotification(push); Settle(); }
         Print();
 
         string line;
@@ -55,7 +58,9 @@ public static class Program
         {
             case "tap":
                 var go = Find(argument);
-                if (go == null) Console.WriteLine("(nothing to tap named " + argument + ")");
+                // An interstitial ad on top takes a tap on itself.
+                if (argument == "Interstitial" && Prime31.Chartboost.ShownInterstitial != null) Prime31.Chartboost.FinishInterstitial(true);
+                else if (go == null) Console.WriteLine("(nothing to tap named " + argument + ")");
                 else if (!UICamera.Tap(go)) Console.WriteLine("(the screen takes no input)");
                 break;
             case "type":
@@ -66,9 +71,10 @@ public static class Program
                 else input.value = words.Length > 1 ? words[1] : string.Empty;
                 break;
             case "back":
-                // A web view on top takes the device's back key itself.
+                // An interstitial ad or a web view on top takes the device's back key itself.
                 var web = UnityEngine.Object.FindObjectsOfType(typeof(UniWebView)).Cast<UniWebView>().FirstOrDefault(w => w.IsShowing);
-                if (web != null) web.Close();
+                if (Prime31.Chartboost.ShownInterstitial != null) Prime31.Chartboost.FinishInterstitial(false);
+                else if (web != null) web.Close();
                 else { Input.PressKey(KeyCode.Escape); PlayerLoop.Frame(FrameLength); }
                 break;
             case "pause": PlayerLoop.SendApplicationMessage("OnApplicationFocus", false); PlayerLoop.SendApplicationMessage("OnApplicationPause", true); break;

@@ -5,7 +5,7 @@ using Xunit;
 /// <summary>Jobs 2-5 and 12-16: the main screen as a player uses it.</summary>
 public class MainScreenTests : EngineTest
 {
-    private static string[] Rounds(int count, params string[] round)
+    internal static string[] Rounds(int count, params string[] round)
     {
         return Enumerable.Repeat(round, count).SelectMany(r => r).ToArray();
     }
@@ -92,10 +92,10 @@ public class MainScreenJobsTests : EngineTest
     }
 
     [Fact]
-    public void WatchingAVideoFromTheAdButtonGivesTheQuestReward()
+    public void EachVideoFromTheAdButtonGivesTheQuestReward()
     {
-        var screen = Player.Play(DataPath, "tap ThatButton", "tap NextButton", "tap AdButton");
-        Assert.Contains("Coins/ReasonLabel: Watch a video +15¶", screen);
+        var screen = Player.Play(DataPath, MainScreenTests.Rounds(3, "tap ThatButton", "tap NextButton", "tap AdButton"));
+        Assert.Equal(3, Count(screen, "Coins/ReasonLabel: Watch a video +15¶"));
     }
 
     [Fact]

@@ -14,7 +14,7 @@ public sealed class Player : IDisposable
     private readonly StringBuilder m_Output = new StringBuilder();
     private readonly StringBuilder m_Log = new StringBuilder();
 
-    public Player(string dataPath, string serverUrl = null, string language = null, bool offline = false)
+    public Player(string dataPath, string serverUrl = null, string language = null, bool offline = false, string push = null)
     {
         var info = new ProcessStartInfo("dotnet", "\"" + StartDll + "\"")
         {
@@ -26,6 +26,7 @@ public sealed class Player : IDisposable
         if (serverUrl != null) info.Environment["GAME_SERVER_URL"] = serverUrl;
         if (language != null) info.Environment["LANG"] = language;
         if (offline) info.Environment["INTERNET_REACHABILITY"] = "NotReachable";
+        if (push != null) info.Environment["PUSH_PAYLOAD"] = push;
         m_Process = Process.Start(info);
         m_Process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (m_Output) m_Output.AppendLine(e.Data); };
         m_Process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (m_Log) m_Log.AppendLine(e.Data); };

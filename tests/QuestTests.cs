@@ -20,6 +20,17 @@ public class QuestTests : EngineTest
     }
 
     [Fact]
+    public void TheClickAdQuestPaysForAClickedAdAndNothingForAClosedOne()
+    {
+        var screen = Player.Play(DataPath, "tap ShopButton", "tap QuestsTabButton", "tap QuestTableItem6", "back",
+            "tap CoinsButton", "tap CoinsDialog/CloseButton", "tap QuestTableItem6", "tap Interstitial");
+        var ads = screen.Split(new[] { "[interstitial ad]" }, StringSplitOptions.None);
+        Assert.Equal(3, ads.Length);
+        Assert.DoesNotContain("CoinsLabel", ads[1]);
+        Assert.Contains("OverviewScreen/CoinsLabel: 5", ads[2]);
+    }
+
+    [Fact]
     public void DailyStreakGrowsOnTheNextDayAndEndsAfterADayMissed()
     {
         var quest = Make<DailyQuestionQuest>(q => { Set(q, "m_Type", Quest.QuestType.Daily); Set(q, "m_RewardAmount", 1); Set(q, "m_MaxRepeatCount", 1); });

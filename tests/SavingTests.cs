@@ -1,7 +1,5 @@
 using System.IO;
 using System.Linq;
-using Soomla.Store;
-using UnityEngine;
 using Xunit;
 
 /// <summary>Jobs 17 and 18: saving and restoring, notifications and push.</summary>
@@ -36,20 +34,34 @@ public class SavingTests : EngineTest
     }
 
     [Fact]
-    public void APushPayloadWithCoinsGivesThem()
+    public void APushThatOpensTheGameGivesItsCoinsAndOneThatIsNotJsonIsLoggedAndGivesNothing()
     {
-        var file = Path.Combine(DataPath, "Strings.en.resx");
-        File.Copy(Path.Combine(System.AppContext.BaseDirectory, "Localization", "Strings.en.resx"), file);
-        Make<ACEStorage>();
-        Make<ACELocalizationManager>(m => Set(m, "m_Languages", new System.Collections.Generic.List<ACELocalizationManager.ACELanguage>
+        using (var player = new Player(DataPath, push: "{\"u\":\"{\\\"coins\\\":25}\"}"))
         {
-            new ACELocalizationManager.ACELanguage(SystemLanguage.English) { Filepath = file }
-        }));
-        Make<GameSettings>();
-        Make<BrimeDor>();
-        Make<LocalDB>();
-        PlayerLoop.Run(0.2f);
-        Pushwoosh.Instance.ReceivePushNotification("{\"u\":\"{\\\"coins\\\":25}\"}");
-        Assert.Equal(25, StoreInventory.GetItemBalance("se.ace.simpletruths.currency"));
+            var screen = player.Finish();
+            Assert.Contains("Coins/ReasonLabel: Being awesome! +25¶", screen);
+            Assert.Contains("Coins/CoinsLabel: 25", screen);
+        }
+        using (var player = new Player(DataPath, push: "not json"))
+        {
+            var screen = player.Finish();
+            Assert.Contains("Failed to parse payload into JObject: not json", player.Log);
+            Assert.DoesNotContain("Being awesome", screen);
+            Assert.Contains("Coins/CoinsLabel: 25", screen);
+        }
+    }
+
+    [Fact]
+    public void ARestartShowsANewQuestionAfterAnAnsweredOneAndNoDialogWithFewQuestionsQueued()
+    {
+        var first = Player.Play(DataPath, MainScreenTests.Rounds(12, "tap ThatButton", "tap NextButton").Concat(new[] { "pause", "resume", "tap ThatButton", "quit" }).ToArray());
+        var answered = first.Split('\n').Last(l => l.StartsWith("MainScreen/GiftLabel: "));
+        using (var player = new Player(DataPath))
+        {
+            var second = player.Finish();
+            Assert.Contains("Gamemode changed and not enough questions were available", player.Log);
+            Assert.DoesNotContain("No connection", second);
+            Assert.NotEqual(answered, second.Split('\n').First(l => l.StartsWith("MainScreen/GiftLabel: ")));
+        }
     }
 }

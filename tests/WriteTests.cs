@@ -19,6 +19,8 @@ public class WriteTests : EngineTest
         Assert.Contains("OverviewScreen/CoinsLabel: 25", screen);
         Assert.Matches("QuestionTableItem1/(WhatIf|But)Label: Cats can purr\\.", screen);
         Assert.Matches("QuestionTableItem1/(WhatIf|But)Label: Cats can fly\\.", screen);
+        Assert.Contains("QuestionTableItem1/NotApprovedLabel: Waiting for approval", screen);
+        Assert.DoesNotContain("PercentageValueLabel", screen);
     }
 
     [Fact]

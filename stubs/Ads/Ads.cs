@@ -1,6 +1,6 @@
 // Stand-ins for the ad networks (Prime31 Chartboost, AdColony, Vungle, LeadBolt's AppTracker and
 // Google Mobile Ads). Chartboost caches on request and, when shown, reports a watched rewarded
-// video or a closed interstitial; the others report that no ad is available.
+// video, or an interstitial that the player clicks or closes; the others report that no ad is available.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -43,11 +43,22 @@ namespace Prime31
                 didFinishRewardedVideoEvent(location, "close");
             });
         }
-        /// <summary>The player closes the cached interstitial.</summary>
+        /// <summary>The location of the interstitial on the screen, null when none shows.</summary>
+        public static string ShownInterstitial { get; private set; }
+
+        /// <summary>The cached interstitial shows until the player clicks or closes it (FinishInterstitial).</summary>
         public static void showInterstitial(string location)
         {
             if (!s_CachedInterstitials.Remove(location)) { didFailToCacheInterstitialEvent(location, "no cached interstitial"); return; }
-            PlayerLoop.DispatchToMainThread(() => didFinishInterstitialEvent(location, "close"));
+            ShownInterstitial = location;
+            Console.WriteLine("[interstitial ad]");
+        }
+        /// <summary>The player clicks the interstitial on the screen, or closes it.</summary>
+        public static void FinishInterstitial(bool clicked)
+        {
+            var location = ShownInterstitial;
+            ShownInterstitial = null;
+            didFinishInterstitialEvent(location, clicked ? "click" : "close");
         }
     }
 }

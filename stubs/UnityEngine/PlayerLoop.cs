@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): the player loop. It keeps the live objects, calls
 // the lifecycle messages as Unity does (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable,
-// OnDestroy, application messages), runs coroutines and loads levels through registered builders.
+// OnDestroy, application messages; Start and the updates in the project's script execution order),
+// runs coroutines and loads levels through registered builders.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -128,8 +129,13 @@ namespace UnityEngine
 
         private static List<Behaviour> ActiveBehaviours()
         {
-            return s_Live.OfType<Behaviour>().Where(b => !b.m_Destroyed && b.m_Enabled && b.m_Awoken && b.gameObject.activeInHierarchy).ToList();
+            return s_Live.OfType<Behaviour>().Where(b => !b.m_Destroyed && b.m_Enabled && b.m_Awoken && b.gameObject.activeInHierarchy)
+                .OrderBy(b => { int order; return s_ExecutionOrder.TryGetValue(b.GetType(), out order) ? order : 0; }).ToList();
         }
+
+        private static readonly Dictionary<Type, int> s_ExecutionOrder = new Dictionary<Type, int>();
+        /// <summary>The project's script execution order: scripts of a lower order start and update first (0 unless set).</summary>
+        public static void SetExecutionOrder(Type script, int order) { s_ExecutionOrder[script] = order; }
 
         /// <summary>Sends an application message (OnApplicationPause, OnApplicationFocus, OnApplicationQuit) to every behaviour.</summary>
         public static void SendApplicationMessage(string message, object argument)
