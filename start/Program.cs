@@ -57,10 +57,10 @@ public static class Program
         switch (parts[0])
         {
             case "tap":
-                var go = Find(argument);
                 // An interstitial ad on top takes a tap on itself.
-                if (argument == "Interstitial" && Prime31.Chartboost.ShownInterstitial != null) Prime31.Chartboost.FinishInterstitial(true);
-                else if (go == null) Console.WriteLine("(nothing to tap named " + argument + ")");
+                if (argument == "Interstitial" && Prime31.Chartboost.ShownInterstitial != null) { Prime31.Chartboost.FinishInterstitial(true); break; }
+                var go = Find(argument);
+                if (go == null) Console.WriteLine("(nothing to tap named " + argument + ")");
                 else if (!UICamera.Tap(go)) Console.WriteLine("(the screen takes no input)");
                 break;
             case "type":
