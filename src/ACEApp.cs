@@ -108,7 +108,7 @@ public class ACEApp : ACEMonoSingleton<ACEApp>
             {
                 int uiLayer = ACEApp.Root.gameObject.layer;
                 Camera cam = NGUITools.FindCameraForLayer(uiLayer);
-                ACEApp.Instance.m_UICamera = cam.GetComponent<UICamera>();
+                ACEApp.Instance.m_UICamera = cam != null ? cam.GetComponent<UICamera>() : null;
                 
                 if (ACEApp.Instance.m_UICamera == null)
                 {
@@ -288,6 +288,11 @@ public class ACEApp : ACEMonoSingleton<ACEApp>
     {
         RecalculateScreen();
         UICamera.onScreenResize += RecalculateScreen;
+    }
+
+    void OnDestroy()
+    {
+        UICamera.onScreenResize -= RecalculateScreen;
     }
 
     void Update()

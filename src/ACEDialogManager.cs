@@ -22,9 +22,9 @@ public class ACEDialogManager : ACEMonoSingleton<ACEDialogManager> {
 			var wasAlwaysQueue = m_AlwaysQueue;
 			m_AlwaysQueue = value;
 
-			/* If we didn't use to always queue, and now do, and we have dialogs queued, display first one. */
+			/* If we didn't use to always queue, and now do, and we have dialogs queued but none showing, display first one. */
 			if(wasAlwaysQueue == false && m_AlwaysQueue) {
-				if(m_DialogQueue.Count > 0) {
+				if(m_DialogQueue.Count > 0 && !IsShowing) {
 					ShowDialog(m_DialogQueue.Dequeue());
 				}
 			}
@@ -206,7 +206,7 @@ public class ACEDialogManager : ACEMonoSingleton<ACEDialogManager> {
 		    return;
 		}
 
-		if(AlwaysQueue) {
+		if(AlwaysQueue && IsShowing) {
 			QueueDialog(dialog);
 			return;
 		}
@@ -240,7 +240,7 @@ public class ACEDialogManager : ACEMonoSingleton<ACEDialogManager> {
 			return;
 		}
 
-		if(IsTweeningIn) {
+		if(IsTweeningIn && CurrentDialog == dialog) {
 			m_DismissASAP = true;
 			return;
 		}
@@ -341,6 +341,9 @@ public class ACEDialogManager : ACEMonoSingleton<ACEDialogManager> {
 		ACETools.RunAfterDelay(delegate () {
 			IsTweeningOut = false;
 			OnDialogDismissed(CurrentDialog);
+			if(onDismissed != null) {
+				onDismissed();
+			}
 		}, halfDuration);
 	}
 	#endregion

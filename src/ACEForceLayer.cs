@@ -22,7 +22,7 @@ public class ACEForceLayer : ACEMonoBehaviour
 
         set
         {
-            if (value <= 0)
+            if (value < 0)
             {
                 Debug.LogError("Invalid layerMask '" + value + "'!", CachedGameObject);
                 return;
@@ -45,7 +45,7 @@ public class ACEForceLayer : ACEMonoBehaviour
         set
         {
             int newLayer = LayerMask.NameToLayer(value);
-            if (newLayer <= 0)
+            if (newLayer < 0)
             {
                 Debug.LogError("Invalid layerMask '" + value + "'!", CachedGameObject);
                 return;

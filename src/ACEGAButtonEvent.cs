@@ -11,7 +11,7 @@ public class ACEGAButtonEvent : ACEMonoBehaviour
 
     void OnClick()
     {
-        if (m_ButtonName != null)
+        if (!string.IsNullOrEmpty(m_ButtonName))
             ACEGAWrapper.PostEvent(new DrariNia.General.Button(m_ButtonName));
         else
             Debug.LogError("Button '" + this.CachedGameObject.name + "' does not have a name for the event!");

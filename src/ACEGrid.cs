@@ -89,7 +89,7 @@ public class ACEGrid
 		// The width drops the trailing xMargin and adds right padding. With widths [30,40],
 		// xMargin 5 and paddingLeft 2, the cells start at x=2 and x=37, x ends at 82, and the
 		// width is 82-5+paddingRight.
-		EnclosingRect = new Rect(0, 0, x - xMargin + paddingRight, y - yMargin - paddingBottom);
+		EnclosingRect = new Rect(0, 0, x - xMargin + paddingRight, y + yMargin - paddingBottom);
 	}
 
 	public ACEGridCell GetCell(ACEIndexPath indexPath) {

@@ -351,8 +351,8 @@ public class ACELocalizationManager : ACEMonoSingleton<ACELocalizationManager>
 		int xsdComponentLength = "</xsd:schema>".Length;
 		int xsdComponentIndex  = fileContent.IndexOf("</xsd:schema>");
 
-		//make sure to skip the </xsd:schema> tag
-		xsdComponentIndex += xsdComponentLength;
+		//make sure to skip the </xsd:schema> tag, when there is one
+		xsdComponentIndex = xsdComponentIndex < 0 ? 0 : xsdComponentIndex + xsdComponentLength;
 
 		string xmlString = fileContent.Substring(xsdComponentIndex);
 		xmlString = m_XMLHeader + xmlString;

@@ -20,13 +20,25 @@ public class ACELocalizedString
 
 	[SerializeField]
 	string m_DefaultText = "[Not found!]";
+
+	// Holds this string weakly, so that the static event does not keep it alive and the finalizer can unsubscribe
+	private ACELocalizationManager.OnLanguageChanged m_LanguageChangedHandler;
 	#endregion
 
 	#region Constructors
 
 	public ACELocalizedString()
 	{
-		ACELocalizationManager.onLanguageChanged += OnLanguageChanged;
+		WeakReference self = new WeakReference(this);
+		m_LanguageChangedHandler = language =>
+		{
+			ACELocalizedString target = self.Target as ACELocalizedString;
+			if (target != null)
+			{
+				target.OnLanguageChanged(language);
+			}
+		};
+		ACELocalizationManager.onLanguageChanged += m_LanguageChangedHandler;
 	}
 
 	public ACELocalizedString(OnChanged whenChanged) : this()
@@ -40,7 +52,7 @@ public class ACELocalizedString
 	}
 	~ACELocalizedString()
 	{
-		ACELocalizationManager.onLanguageChanged -= OnLanguageChanged;
+		ACELocalizationManager.onLanguageChanged -= m_LanguageChangedHandler;
 	}
 	#endregion
 

@@ -20,9 +20,8 @@ public static class ACEMath {
 		// calculate new center of the bounds as if the object (of those bounds) moved to new parent.
 		localBounds.center = parent.TransformPoint(localBounds.center);
 		
-		// get bounds size... thus take the difference between bounds.size*E (unit scale) and this.position
-		// in other words, we get transformed size: new position - old position = bounds.size*E - this.position.
-		localBounds.size = parent.TransformPoint(localBounds.size) - parent.position;
+		// get bounds size: the size scaled by the parent's global scale (a rotation does not turn the size).
+		localBounds.size = Vector3.Scale(localBounds.size, parent.lossyScale);
 
 		// Example: a parent at (10,0,0) with scale 2 and no rotation, given local center (1,0,0)
 		// and size (1,1,1), returns center (12,0,0) and size (2,2,2).

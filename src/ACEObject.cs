@@ -26,7 +26,9 @@ public class ACEObject
 
         for(int i = 0; i < dataProperties.Length; i++)
         {
-            properties[i].SetValue(this, dataProperties[i].GetValue(data, null), null);
+            // Computed properties have no setter and are skipped
+            if(properties[i].CanWrite)
+                properties[i].SetValue(this, dataProperties[i].GetValue(data, null), null);
         }
     }
 }

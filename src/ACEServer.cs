@@ -15,7 +15,7 @@ public class ACEServer : ACEMonoSingleton<ACEServer>
 
 	//-Access-----------------------------------------------------------------------------------
 
-	public string       URL         { get { return !m_Disabled ? Info.URL : string.Empty;  } }
+	public string       URL         { get { return !m_Disabled && Info != null ? Info.URL : string.Empty;  } }
 	public ServerInfo   Info        { get {
 		if (m_Servers.Count == 0)
 			return null;

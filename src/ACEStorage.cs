@@ -142,7 +142,7 @@ public partial class ACEStorage : ACEMonoSingleton<ACEStorage>
         return (true);
     }
 
-    private static void WriteToFile<T>(ref T data, string filePath)
+    private static bool WriteToFile<T>(ref T data, string filePath)
     {
         try
         {
@@ -158,9 +158,11 @@ public partial class ACEStorage : ACEMonoSingleton<ACEStorage>
             }
 
             // Write
-            StreamWriter sr = File.CreateText(filePath);
-            sr.Write(output);
-            sr.Close();
+            using (StreamWriter sr = File.CreateText(filePath))
+            {
+                sr.Write(output);
+            }
+            return (true);
         }
         catch (JsonSerializationException ex)
         {
@@ -170,6 +172,7 @@ public partial class ACEStorage : ACEMonoSingleton<ACEStorage>
         {
             Debug.LogError("Failed to write to file! " + ex.ToString(), ACEStorage.Instance);
         }
+        return (false);
     }
 
     private static bool HasOnlyStorageTypes(string json, Type rootType)
@@ -246,7 +249,7 @@ public partial class ACEStorage : ACEMonoSingleton<ACEStorage>
             Debug.Log("Storage not loaded. File not found at path: " + filePath);
             return (false);
         }
-        catch (JsonSerializationException ex)
+        catch (JsonException ex)
         {
             Debug.Log("Storage not loaded. Json exception: " + ex.ToString());
             return (false);
@@ -422,7 +425,14 @@ public partial class ACEStorage : ACEMonoSingleton<ACEStorage>
 
     public static void DeleteAll()
     {
+        // The files go too, or a later load brings the values back
+        foreach (string file in m_StorageTable.Keys)
+        {
+            File.Delete(ACEStorage.FolderPath + ACEStorage.FilenamePrefix + file);
+        }
+
         m_StorageTable.Clear();
+        m_LoadedFiles.Clear();
         Debug.Log("Deleted all stored values!");
     }
 
@@ -727,7 +737,10 @@ public partial class ACEStorage : ACEMonoSingleton<ACEStorage>
             NotifySavingListeners(filename);
 
             Dictionary<string, object> data = (Dictionary<string, object>)(m_StorageTable[filename]);
-            WriteToFile(ref data, ACEStorage.FolderPath + ACEStorage.FilenamePrefix + filename);
+            if (!WriteToFile(ref data, ACEStorage.FolderPath + ACEStorage.FilenamePrefix + filename))
+            {
+                return (false);
+            }
 
             Debug.Log("File saved! Time: " + (DateTime.Now - startTime).TotalMilliseconds + "ms \n" + ACEStorage.FolderPath + filename, ACEStorage.Instance);
 

@@ -82,7 +82,7 @@ public class ACEUIConstraint {
             }
             m_Enabled = value;
             if(m_Enabled) {
-                if(!m_IsSetup) {
+                if(!m_IsSetup && isUpdateRequiredCallback != null) {
                     SetupConstraint(isUpdateRequiredCallback, isConstrainedCallback);
                 }
                 EnableConstraint();
@@ -251,7 +251,8 @@ public class ACEUIConstraint {
     private float GetValue(UIRect rect, Vector3[] sides, int width, int height, bool rawValue = false) {
         float value = 0.0f;
         int constantDirection = 1;
-        switch(m_AttributeReceived) {
+        // This rect's value is that of the assigned attribute, the other rect's that of the received one
+        switch(rect == m_OnRect ? m_AttributeAssigned : m_AttributeReceived) {
             case ConstraintAttribute.None: return 0;
             case ConstraintAttribute.Left: value = sides[0].x; constantDirection = -1; break;
             case ConstraintAttribute.Right: value = sides[2].x; break;
@@ -443,11 +444,11 @@ public class ACEUIConstraint {
             case AttributeRelation.Equal:
                 break;
             case AttributeRelation.EqualOrGreater:
-                float currentValueGreaterOrEqual = GetValue(OtherRect, m_OtherRectSides, OtherWidth, OtherHeight, true);
+                float currentValueGreaterOrEqual = currentValue;
                 definedValue = currentValueGreaterOrEqual < definedValue ? definedValue : currentValueGreaterOrEqual;
                 break;
             case AttributeRelation.EqualOrLess:
-                float currentValueLessOrEqual = GetValue(OtherRect, m_OtherRectSides, OtherWidth, OtherHeight, true);
+                float currentValueLessOrEqual = currentValue;
                 definedValue = currentValueLessOrEqual > definedValue ? definedValue : currentValueLessOrEqual;
                 break;
             default: Debug.LogError(string.Format("Couldn't handle constraint for relation '{0}'", Relation)); definedValue = currentValue; break;
@@ -482,6 +483,8 @@ public class ACEUIConstraint {
     }
 
     public void ClearConstraint() {
+        DisableConstraint();
+        m_IsSetup = false;
         m_OnRect = null;
         m_ToOtherRect = null;
         isUpdateRequiredCallback = null;

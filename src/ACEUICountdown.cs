@@ -40,6 +40,7 @@ public class ACEUICountdown : MonoBehaviour
                     return e2.time.CompareTo(e1.time);
                 });
 
+        m_EventQueue.Clear();
         foreach (var e in m_Events)
         {
             m_EventQueue.Enqueue(e);
@@ -68,7 +69,7 @@ public class ACEUICountdown : MonoBehaviour
 
     void Awake ()
     {
-        enabled = false;
+        enabled = m_StartOnEnable;
     }
 
     void Update ()
@@ -95,7 +96,7 @@ public class ACEUICountdown : MonoBehaviour
 
     void OnEnable ()
     {
-        if (m_StartOnEnable)
+        if (m_StartOnEnable && !m_Started)
             StartCounter(m_Duration, null);
     }
 }

@@ -112,7 +112,7 @@ public class ACEUILabelIncrementer : ACEMonoBehaviour
         // Instant if duration is zero or not enabled/active
         if (duration <= 0 || amount == 0 || !enabled || !gameObject.activeInHierarchy)
         {
-            Value = m_ShowDecimals ? m_Value + amount : Mathf.RoundToInt(m_Value + amount);
+            Value = showDecimals && nrOfDecimals > 0 ? m_Value + amount : Mathf.RoundToInt(m_Value + amount);
             StopIncrement();
             return;
         }
@@ -199,7 +199,7 @@ public class ACEUILabelIncrementer : ACEMonoBehaviour
             {
                 float v = m_Value;
 
-                // only show decimals if showDecimals is true
+                // only show decimals if showDecimals is true, and only the shown ones, so the setter sees a change
                 if (!m_ShowDecimals)
                 {
                     if (m_IsIncreasingValue)
@@ -207,6 +207,8 @@ public class ACEUILabelIncrementer : ACEMonoBehaviour
                     else
                         v = Mathf.CeilToInt(v);
                 }
+                else
+                    v = v.Round(m_NrOfDecimals);
 
                 if (v != m_PreviousValue)
                 {

@@ -41,6 +41,14 @@ public class ACEUIPlaySound : ACEMonoBehaviour
 		}
 	}
 
+	void OnDestroy()
+	{
+		if (m_IsGlobal)
+		{
+			ACEApp.onPress -= OnPress;
+		}
+	}
+
 	void OnPress(bool isPressed)
 	{
 		var hoveredObject = UICamera.hoveredObject;

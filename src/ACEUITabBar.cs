@@ -131,7 +131,7 @@ public abstract class ACEUITabBar : ACEMonoBehaviour
 		if( m_TabItemsList.Count > 0 )
 		{
 			SelectedTabItem = m_TabItemsList[m_SelectedTab];
-			InternalOnTabItemClicked( SelectedTabItem );
+			OnTabItemSelected( SelectedTabItem, null );
 		}
 
 		if( m_TabItemsList.Count != m_NrOfTabs )

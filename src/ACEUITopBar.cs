@@ -3,7 +3,7 @@
  * one item on each of a left and a right hook. Before a slot takes a new item, the old one is
  * handed back to its RealParent. Callers share one loading indicator through the static IsLoading
  * setter, which counts their requests. Disable hides the bar through the widget's alpha and clears
- * both slots.
+ * both slots; Enable shows it again.
  */
 using UnityEngine;
 
@@ -81,6 +81,7 @@ public class ACEUITopBar : ACEMonoSingleton<ACEUITopBar> {
 	
 	public void Enable(bool enableBackground=true)
 	{
+		Widget.alpha = 1;
 		if(enableBackground)
 		{
 			m_Background.enabled = true;
@@ -142,7 +143,7 @@ public class ACEUITopBar : ACEMonoSingleton<ACEUITopBar> {
 			// Turns the item off and moves it back under its RealParent, so it can be set again
 			// later.
 			m_LeftItem.gameObject.SetActive(false);
-			if(m_LeftItem.transform.parent != null)
+			if(m_LeftItem.RealParent != null)
 			{
 				m_LeftItem.transform.parent = m_LeftItem.RealParent;
 			}
@@ -159,7 +160,7 @@ public class ACEUITopBar : ACEMonoSingleton<ACEUITopBar> {
 		if(m_RightItem != null)
 		{
 			m_RightItem.gameObject.SetActive(false);
-			if(m_RightItem.transform.parent != null)
+			if(m_RightItem.RealParent != null)
 			{
 				m_RightItem.transform.parent = m_RightItem.RealParent;
 			}

@@ -158,7 +158,7 @@ public class ACEWWWRequestWrapper
             {
                 return JsonConvert.DeserializeObject<ServerResponse>( response );
             }
-            catch (JsonSerializationException e)
+            catch (JsonException e)
             {
                 Debug.Log("Failed to create ServerResponse from: " + response + "! e.Message: " + e.Message);
                 return null;

@@ -32,6 +32,14 @@ public class CoinPacksTable : ACEUITable<CoinPackTableItem>
         OnCoinPacksChanged(ACEMonoSingleton<LocalDB>.Instance.CoinPacks);
     }
 
+    private void OnDestroy()
+    {
+        ACEMonoSingleton<LocalDB>.Instance.CoinPacks.onListChanged -= OnCoinPacksChanged;
+
+        BrimeDor.OnMarketPurchaseStarted -= OnMarkItemPurchaseStarted;
+        BrimeDor.OnMarketPurchaseEnded -= OnMarkItemPurchaseEnded;
+    }
+
     private void OnCoinPacksChanged(List<BuyableCoinPack> packs)
     {
         if (packs == null)

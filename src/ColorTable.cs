@@ -15,6 +15,11 @@ public class ColorTable : ACEUITable<ColorTableItem>
         OnColorsChanged(ACEMonoSingleton<LocalDB>.Instance.Colors);
     }
 
+    private void OnDestroy()
+    {
+        ACEMonoSingleton<LocalDB>.Instance.Colors.onListChanged -= OnColorsChanged;
+    }
+
     private void OnColorsChanged(List<BuyableColor> colors)
     {
         m_Colors = new List<BuyableColor>(colors);

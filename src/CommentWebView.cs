@@ -34,7 +34,7 @@ public class CommentWebView : ACEMonoSingleton<CommentWebView>
 	public void LoadFromLocal(Question question, string filename)
 	{
 		createNewWebView();
-		m_WebView.Load(m_StreamingAssetsPath + filename + "?qid=" + question.Id + "&gift=" + question.Gift + "&curse=" + question.Curse);
+		m_WebView.Load(m_StreamingAssetsPath + filename + "?qid=" + question.Id + "&gift=" + UnityEngine.WWW.EscapeURL(question.Gift).Replace("+", "%20") + "&curse=" + UnityEngine.WWW.EscapeURL(question.Curse).Replace("+", "%20"));
 	}
 
 	public void Show()
@@ -62,11 +62,11 @@ public class CommentWebView : ACEMonoSingleton<CommentWebView>
 
 		yield return request;
 
-		var resp = JObject.Parse(request.text);
+		var resp = string.IsNullOrEmpty(request.error) ? JObject.Parse(request.text) : null;
 
-		// We now have the count.
+		// We now have the count (none without an answer or a share).
 		if (callback != null) {
-			callback((int) resp["share"]["comment_count"]);
+			callback(resp != null && resp["share"] != null ? (int) resp["share"]["comment_count"] : 0);
 		}
 	}
 	
@@ -78,7 +78,7 @@ public class CommentWebView : ACEMonoSingleton<CommentWebView>
 	private void createNewWebView()
 	{
 		if (m_WebView != null) {
-			Destroy(m_WebView);
+			Destroy(m_WebView.gameObject);
 		}
 		m_WebView = Instantiate(m_WebViewPrefab) as UniWebView;
 		m_WebView.transform.parent = this.transform;

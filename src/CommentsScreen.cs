@@ -15,6 +15,11 @@ public class CommentsScreen : ACEMonoBehaviour, IACEScreen
         ACEMonoSingleton<CommentWebView>.Instance.OnWebViewDismissed += OnBackClicked;
     }
 
+    private void OnDestroy()
+    {
+        ACEMonoSingleton<CommentWebView>.Instance.OnWebViewDismissed -= OnBackClicked;
+    }
+
     // INTERNAL METHODS
     private void OnApplicationPause(bool didPause)
     {

@@ -250,10 +250,12 @@ public class LocalDB : ACEMonoSingleton<LocalDB>, IStorable
         else if (QuestionsReadyQueue.Count < m_QuestionsAnsweredThreshold)
         {
             Debug.Log("Not enough questions, download more...");
+            int queuedBefore = QuestionsReadyQueue.Count;
             DownloadMoreQuestions(CurrentMode,
                 (success) =>
                 {
-                    if (success)
+                    // A download that brings no questions ends the preparing, or it would go on forever
+                    if (success && QuestionsReadyQueue.Count > queuedBefore)
                     {
                         m_IsPreparingQuestions = false;
                         PrepareQuestions(onFinish);
@@ -418,7 +420,7 @@ public class LocalDB : ACEMonoSingleton<LocalDB>, IStorable
             cursors.Value,
             delegate(bool success, string latestCursor, string restartCursor, List<Question> questions)
             {
-                if (!success || langCode != CurrentLanguageCode || modeID != mode.Id /* Means it aldready been refreshed */)
+                if (!success || langCode != CurrentLanguageCode || modeID != CurrentMode.Id /* Means it aldready been refreshed */)
                 {
                     if (onFinish != null)
                     {

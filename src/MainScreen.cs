@@ -187,6 +187,11 @@ public class MainScreen : ACEMonoBehaviour, IACEScreen, IStorable
 	/// </summary>
 	private bool m_IsPreparingNextQuestion = false;
 
+	/// <summary>
+	/// Indicates whether the screen shows that no question is there, until the next one comes.
+	/// </summary>
+	private bool m_IsWaitingForQuestion = false;
+
 	#endregion
 	#region OnClick events
 	/// <summary>
@@ -292,6 +297,7 @@ public class MainScreen : ACEMonoBehaviour, IACEScreen, IStorable
 		if (m_CurrentQuestion == null)
 		{
 			Debug.LogWarning("Waiting for question to download...");
+			m_IsWaitingForQuestion = true;
 			m_GiftLabel.text = ACELocalizationManager.GetString("error.whatifnoquestion");
 			m_CurseLabel.text = ACELocalizationManager.GetString("error.butnoquestion");
 		}
@@ -428,6 +434,12 @@ public class MainScreen : ACEMonoBehaviour, IACEScreen, IStorable
 			if (question == null)
 			{
 				Debug.LogWarning("Next question not ready!");
+			}
+			else if (m_IsWaitingForQuestion)
+			{
+				// It came after the screen showed that none was there
+				m_IsWaitingForQuestion = false;
+				OnWillShowNextQuestion();
 			}
 		});
     }

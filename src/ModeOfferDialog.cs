@@ -34,6 +34,11 @@ public class ModeOfferDialog : ACEUIDialog
         BrimeDor.OnInventoryCoinPacksChange += BrimeDor_OnInventoryCoinPacksChange;
     }
 
+    private void OnDestroy()
+    {
+        BrimeDor.OnInventoryCoinPacksChange -= BrimeDor_OnInventoryCoinPacksChange;
+    }
+
     private void BrimeDor_OnInventoryCoinPacksChange(List<BuyableCoinPack> obj)
     {
         // Events that arrive before the first Show are ignored, since no offer is stored yet.

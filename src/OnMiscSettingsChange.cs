@@ -12,6 +12,11 @@ public class OnMiscSettingsChange : MonoBehaviour
         ACEMonoSingleton<LocalDB>.Instance.OnMiscSettingsChange += Instance_OnMiscSettingsChange;
     }
 
+    void OnDestroy()
+    {
+        ACEMonoSingleton<LocalDB>.Instance.OnMiscSettingsChange -= Instance_OnMiscSettingsChange;
+    }
+
     void Instance_OnMiscSettingsChange(MiscSettings settings)
     {
         label.text = stringBeforeValue + settings.RewardFacebookShare;

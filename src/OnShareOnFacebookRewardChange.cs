@@ -11,9 +11,16 @@ public class OnShareOnFacebookRewardChange : MonoBehaviour
 
     void Awake()
     {
-        ACEMonoSingleton<WIQuestHandler>.Instance.ShareOnFacebookQuest.OnRewardChange += (reward) =>
-        {
-            label.text = stringBeforeValue + reward + stringAfterValue;
-        };
+        ACEMonoSingleton<WIQuestHandler>.Instance.ShareOnFacebookQuest.OnRewardChange += OnRewardChange;
+    }
+
+    void OnDestroy()
+    {
+        ACEMonoSingleton<WIQuestHandler>.Instance.ShareOnFacebookQuest.OnRewardChange -= OnRewardChange;
+    }
+
+    void OnRewardChange(int reward)
+    {
+        label.text = stringBeforeValue + reward + stringAfterValue;
     }
 }

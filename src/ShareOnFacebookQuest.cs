@@ -41,6 +41,11 @@ public class ShareOnFacebookQuest : Quest
         ACEMonoSingleton<LocalDB>.Instance.OnMiscSettingsChange += new Action<MiscSettings>(Instance_OnMiscSettingsChange);
     }
 
+    private void OnDestroy()
+    {
+        ACEMonoSingleton<LocalDB>.Instance.OnMiscSettingsChange -= Instance_OnMiscSettingsChange;
+    }
+
     private void Instance_OnMiscSettingsChange(MiscSettings obj)
     {
         m_RewardAmount = obj.RewardFacebookShare;

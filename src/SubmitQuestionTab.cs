@@ -18,6 +18,11 @@ public class SubmitQuestionTab : ACEMonoBehaviour
 		BrimeDor.OnInventoryItemsChange += BrimeDor_OnInventoryItemsChange;
 	}
 
+	private void OnDestroy()
+	{
+		BrimeDor.OnInventoryItemsChange -= BrimeDor_OnInventoryItemsChange;
+	}
+
 	private void BrimeDor_OnInventoryItemsChange (BuyableItems items)
 	{
 		m_BuyableButton.CellItem = items.BuyableWriteQuestion;

@@ -34,6 +34,12 @@ public class UserListener : ACEMonoBehaviour
 		OnStatsChanged(UserHandler.CurrentUser.Stats);
 	}
 
+	private void OnDestroy()
+	{
+		UserHandler.CurrentUser.onUserChanged -= OnUserChanged;
+		UserHandler.CurrentUser.Stats.onStatsChanged -= OnStatsChanged;
+	}
+
 	private void OnUserChanged(User user)
 	{
 		// Each label is optional; an unassigned one is skipped.

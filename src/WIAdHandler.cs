@@ -139,6 +139,11 @@ public class WIAdHandler: ACEMonoSingleton<WIAdHandler>
 			case AdProvider.LeadBoltVideo:
 				LeadBolt.ShowAd(LeadBolt.AdType.Video, true);
 				break;
+
+			case AdProvider.None:
+				onAdFinished(false);
+				resetCallback();
+				break;
 		}
 	}
 

@@ -395,12 +395,12 @@ public class PersistableString
 			return false;
 		}
 
-		return Id.Equals (((PersistableString)obj).Id);
+		return string.Equals (Id, ((PersistableString)obj).Id);
 	}
 	
 	public override int GetHashCode ()
 	{
-		return Id.GetHashCode();
+		return Id != null ? Id.GetHashCode() : 0;
 	}
 }
 

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using ACE.Extensions.NGUI;
+using ACE.UI.Layout;
 using UnityEngine;
 using Xunit;
 
@@ -20,11 +22,36 @@ public class FrameworkTests : EngineTest
         parent.width = 300;
         Assert.Equal(300, widget.width);
 
+        // A relation keeps this rect's own value of the assigned attribute when it already holds
+        var wide = new GameObject("Wide").AddComponent<UIWidget>();
+        wide.transform.SetParent(parent.transform, false);
+        wide.width = 400;
+        wide.height = 50;
+        var relation = wide.gameObject.AddComponent<ACEUIConstraintHandler>().AddConstraint();
+        relation.Relation = AttributeRelation.EqualOrGreater;
+        relation.AttributeReceived = ConstraintAttribute.Height;
+        relation.AttributeAssigned = ConstraintAttribute.Width;
+        Assert.Equal(400, wide.width);
+        relation.Multiplier = 5;
+        Assert.Equal(500, wide.width);
+        wide.GetComponent<ACEUIConstraintHandler>().RemoveConstraint(relation);
+        relation.Constant = 5;
+        var loose = new ACEUIConstraint();
+        loose.Enabled = false;
+        loose.Enabled = true;
+
         var grid = new ACEGrid();
         grid.SetupGrid(new[] { 30, 40 }, new[] { 20 }, 5, 0, 2);
         Assert.Equal(37f, grid.GetCell(0, 1).Rect.x);
         Assert.Equal(77f, grid.Size.x);
         Assert.Null(grid.GetCell(1, 0));
+        grid.SetupGrid(new[] { 30 }, new[] { 20, 10 }, 0, 4);
+        Assert.Equal(34f, grid.Size.y);
+
+        var cell = Make<SelectableCell>();
+        var gridCell = new ACEGridCell(0, 0, 1) { TableCell = cell };
+        gridCell.IsSelected = true;
+        Assert.Equal(1, cell.Selected);
 
         var modifier = Make<ACERenderQueueModifier>(m =>
         {
@@ -39,6 +66,15 @@ public class FrameworkTests : EngineTest
         forced.gameObject.layer = 0;
         PlayerLoop.Run(0.1f);
         Assert.Equal(5, forced.gameObject.layer);
+        forced.LayerName = "Default";
+        PlayerLoop.Run(0.1f);
+        Assert.Equal(0, forced.gameObject.layer);
+    }
+
+    private class SelectableCell : ACEUITableCell
+    {
+        public int Selected;
+        protected override void OnCellSelected() { Selected++; }
     }
 
     private class Tabs : ACEUITabBar
@@ -56,6 +92,22 @@ public class FrameworkTests : EngineTest
         countdown.StartCounter(1f, () => finished = true);
         PlayerLoop.Run(1.5f);
         Assert.True(finished);
+
+        var label = Make<UILabel>();
+        var events = Make<ACEUICountdown>(c => Set(c, "m_Events", new[] { CountdownEvent(label, 0.5f, "A"), CountdownEvent(label, 0.2f, "B") }));
+        events.StartCounter(1f, null);
+        events.StopCounter();
+        events.StartCounter(1f, null);
+        PlayerLoop.Run(0.7f);
+        Assert.Equal("A", label.text);
+
+        var onEnable = Make<ACEUICountdown>(c => Set(c, "m_StartOnEnable", true));
+        Assert.True(onEnable.enabled);
+        onEnable.StopCounter();
+        bool restarted = false;
+        onEnable.StartCounter(0.5f, () => restarted = true);
+        PlayerLoop.Run(1f);
+        Assert.True(restarted);
 
         var disabled = Make<ACEDisableOnStart>();
         var forced = Make<ACEForceDisabled>();
@@ -90,8 +142,40 @@ public class FrameworkTests : EngineTest
             }
         });
         tabs.transform.GetChild(1).gameObject.SendMessage("OnClick");
-        Assert.Equal(new[] { 1 }, tabs.Selected);
+        Assert.Equal(new[] { 0, 1 }, tabs.Selected);
         Assert.True(tabs.SelectedTabItem.IsSelected);
+    }
+
+    private static ACEUICountdownEvent CountdownEvent(UILabel label, float time, string text)
+    {
+        var e = new ACEUICountdownEvent { time = time, text = new ACELocalizedString() };
+        Set(e, "m_Label", label);
+        Set(e.text, "m_DefaultText", text);
+        return e;
+    }
+
+    [Fact]
+    public void DisplayHelpersCountALabelShowTheTopBarAgainAndTweenFromAPosition()
+    {
+        var coins = Make<ACEUILabelIncrementer>(i => Set(i, "m_Label", i.GetComponent<UILabel>()));
+        coins.StartIncrement(2.5f, 0f, true, 1);
+        Assert.Equal("2.5", coins.Label.text);
+        coins.StartIncrement(1f, 1f, true, 1);
+        PlayerLoop.Run(0.5f);
+        Assert.True(coins.IsIncrementing);
+        Assert.NotEqual("2.5", coins.Label.text);
+        PlayerLoop.Run(1f);
+        Assert.Equal("3.5", coins.Label.text);
+
+        var bar = Make<ACEUITopBar>(t => Set(t, "m_Background", new GameObject("Background").AddComponent<UISprite>()));
+        bar.Disable(true);
+        bar.Enable(true);
+        Assert.Equal(1f, bar.Widget.alpha);
+
+        var moving = new GameObject("Moving");
+        ((TweenPosition)null).Begin(moving, 1f, new Vector3(100, 0, 0), Vector3.zero);
+        PlayerLoop.Run(0.5f);
+        Assert.InRange(moving.transform.localPosition.x, 30f, 70f);
     }
 
     [Fact]

@@ -49,6 +49,8 @@ public class ACEUITableCell : ACEMonoBehaviour
     Rect m_Rect = new Rect();
     Vector2 m_Size = Vector2.zero;
     ACECellState m_State = new ACECellState();
+    // The grid hands the same state object each time, so the selection last shown is kept apart
+    bool m_WasSelected;
 
     public UIWidget Widget
     {
@@ -174,7 +176,8 @@ public class ACEUITableCell : ACEMonoBehaviour
 
     public void SetState(ACECellState state)
     {
-        bool didChange = false;
+        bool didChange = m_WasSelected != state.IsSelected;
+        m_WasSelected = state.IsSelected;
 
         m_State = state;
 
@@ -192,6 +195,7 @@ public class ACEUITableCell : ACEMonoBehaviour
     public void ResetState()
     {
         m_State = new ACECellState();
+        m_WasSelected = false;
     }
 
     public void SetRect(Rect rect)

@@ -10,7 +10,8 @@ namespace ACE.Extensions.NGUI
         public static TweenPosition Begin(this TweenPosition tween, GameObject go, float duration, Vector3 from, Vector3 to)
         {
             var tp = TweenPosition.Begin(go, duration, to);
-            go.transform.position = from;
+            tp.from = from;
+            tp.value = from;
             return tp;
         }
     }

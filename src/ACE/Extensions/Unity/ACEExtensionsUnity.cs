@@ -28,7 +28,7 @@ namespace ACE.Extensions.Unity
                 trans  = trans.parent;
             }
 
-            return parent;
+            return parent && (predicate == null || predicate(parent)) ? parent : null;
         }
 
         public static bool IsInHierarchy(this GameObject root, GameObject child)
