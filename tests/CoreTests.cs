@@ -19,6 +19,40 @@ public class CoreTests : EngineTest
         int value;
         Assert.True(ACEStorage.GetValue("answer", storage, out value));
         Assert.Equal(42, value);
+
+        // Deleted values stay deleted after the next save and load
+        ACEStorage.DeleteAll();
+        ACEStorage.Save();
+        Object.DestroyImmediate(storage.gameObject);
+        storage = Make<ACEStorage>();
+        Assert.False(ACEStorage.HasValue("answer", storage));
+    }
+
+    [Fact]
+    public void ATruncatedSaveFileIsNotLoadedAndTheStorageGoesOn()
+    {
+        var storage = Make<ACEStorage>();
+        ACEStorage.SetValue(42, "answer", storage);
+        ACEStorage.Save();
+        var file = Path.Combine(DataPath, "storage_internal_common");
+        File.WriteAllText(file, File.ReadAllText(file).Substring(0, 20));
+
+        Object.DestroyImmediate(storage.gameObject);
+        storage = Make<ACEStorage>();
+        Assert.False(ACEStorage.HasValue("answer", storage));
+        ACEStorage.SetValue(7, "answer", storage);
+        Assert.True(ACEStorage.Save(ACEStorage.CommonStorageFilename));
+    }
+
+    [Fact]
+    public void StatisticsCopyTheirCountsAndSkipTheComputedPercentages()
+    {
+        var stats = new User.Statistics();
+        stats.AddAnswer(new Question("a", "b"), true);
+        var copy = new User.Statistics();
+        copy.SetData(stats);
+        Assert.Equal(1, copy.CorrectCount);
+        Assert.Equal(100, copy.YesPercentage);
     }
 
     [Fact]

@@ -34,6 +34,45 @@ public class DialogAndSettingsTests : EngineTest
     }
 
     [Fact]
+    public void TheDialogManagerKeepsTheQueueInOrderAndDismissesTheDialogAskedFor()
+    {
+        using (StartMainScene())
+        {
+            var manager = ACEDialogManager.Instance;
+            var shown = new System.Collections.Generic.List<string>();
+            System.Func<string, ACEUIDialog> show = title =>
+            {
+                var dialog = manager.GetDialog<MessageDialogLight>();
+                dialog.onWillAppear += d => shown.Add(title);
+                dialog.Show(title, title);
+                return dialog;
+            };
+
+            // With the queue always on, a dialog shows when none is showing, and a dismissal reports its end
+            manager.AlwaysQueue = true;
+            var first = show("A");
+            Program.Settle();
+            Assert.Same(first, manager.CurrentDialog);
+            bool dismissed = false;
+            manager.DismissDialog(first, () => dismissed = true);
+            Program.Settle();
+            Assert.True(dismissed);
+
+            // While B comes in, the queued C is dismissed alone, and turning the queue on keeps D before E
+            manager.AlwaysQueue = false;
+            show("B");
+            var queued = show("C");
+            show("D");
+            var last = show("E");
+            manager.DismissDialog(queued);
+            manager.AlwaysQueue = true;
+            Program.Settle();
+            Assert.Equal(new[] { "A", "B", "D", "E" }, shown);
+            Assert.Same(last, manager.CurrentDialog);
+        }
+    }
+
+    [Fact]
     public void SettingsNotifyTheirListenersAndKeepThePersistentOnes()
     {
         var storage = Make<ACEStorage>();

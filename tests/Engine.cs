@@ -59,6 +59,17 @@ public abstract class EngineTest : IDisposable
     /// <summary>Sets a field as the scene's serialized data would, before the component wakes.</summary>
     protected static void Set(object target, string field, object value) { SceneBuilder.Set(target, field, value); }
 
+    /// <summary>The main scene as the start builds it, on a new web service, once it takes input.</summary>
+    protected static GameServer.GameService StartMainScene()
+    {
+        var service = new GameServer.GameService().Start();
+        MainScene.ServerUrl = service.Url;
+        PlayerLoop.RegisterLevel(1, MainScene.Build);
+        PlayerLoop.LoadLevel(1);
+        Program.Settle();
+        return service;
+    }
+
     /// <summary>A component on a new GameObject whose fields are set before it wakes.</summary>
     protected static T Make<T>(Action<T> setup = null, string name = null) where T : Component
     {

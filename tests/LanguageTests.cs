@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -32,10 +34,25 @@ public class LanguageTests : EngineTest
         Make<ACELocalizationManager>(m => Set(m, "m_Languages", languages));
         var label = Make<UILabel>(l => Set(l.gameObject.AddComponent<ACEUILocalizeLabel>(), "m_Key", "hello"));
         Assert.Equal("Hello", label.text);
+        var title = new ACELocalizedString("hello");
+        string changed = null;
+        title.onChanged += (text, previous) => changed = text;
         ACELocalizationManager.SetLanguage(SystemLanguage.German);
         Assert.Equal("Hallo", label.text);
+        Assert.Equal("Hallo", changed);
         Assert.Equal("de", ACELocalizationManager.Instance.CurrentLanguage.LanguageCode);
         ACELocalizationManager.SetLanguage(SystemLanguage.French);
         Assert.Equal("Hello", label.text);
+
+        // A localized string that nothing holds any more is let go
+        var dropped = DroppedLocalizedString();
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
+        GC.Collect();
+        Assert.False(dropped.IsAlive);
+        GC.KeepAlive(title);
     }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private static WeakReference DroppedLocalizedString() { return new WeakReference(new ACELocalizedString("hello")); }
 }

@@ -30,6 +30,39 @@ public class MainScreenTests : EngineTest
     }
 
     [Fact]
+    public void AQuestionThatComesAfterTheQueueRanDryIsShownBeforeItIsAnswered()
+    {
+        const string waiting = "MainScreen/GiftLabel: Waiting for a question...";
+        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        using (var player = new Player(DataPath, "http://127.0.0.1:" + port))
+        {
+            using (new GameServer.GameService().Start(port))
+                Assert.True(player.WaitFor("MainScreen/GiftLabel: "), player.Output);
+            for (int i = 0; i < 40 && !player.Output.Contains(waiting); i++)
+                NextShown(player, "tap ModeOfferDialog/CloseButton", "tap AchievementDialog/CloseButton", "tap ThatButton", "tap NextButton");
+            Assert.Contains(waiting, player.Output);
+            using (new GameServer.GameService().Start(port))
+            {
+                NextShown(player, "tap ThatButton");
+                player.Finish();
+            }
+            Assert.NotEqual(waiting, player.Output.Split('\n').Last(l => l.StartsWith("MainScreen/GiftLabel: ")).TrimEnd('\r'));
+        }
+    }
+
+    /// <summary>Sends the actions and waits until the main screen shows its next statements.</summary>
+    private static void NextShown(Player player, params string[] actions)
+    {
+        System.Func<int> shown = () => player.Output.Split('\n').Count(l => l.StartsWith("MainScreen/GiftLabel: "));
+        int before = shown();
+        player.Send(actions);
+        player.WaitUntil(() => shown() > before, 10);
+    }
+
+    [Fact]
     public void AchievementShowsEveryThresholdOfCorrectAnswersAndDismissingGivesTheReward()
     {
         var screen = Player.Play(DataPath, Rounds(50, "tap ModeOfferDialog/CloseButton", "tap ThatButton", "tap AchievementDialog/CloseButton", "tap NextButton"));

@@ -31,6 +31,20 @@ public class QuestTests : EngineTest
     }
 
     [Fact]
+    public void AnAdAskedForWhenNoneIsThereAnswersAtOnceThatNoneWasSeen()
+    {
+        using (StartMainScene())
+        {
+            bool? clicked = null, second = null;
+            WIAdHandler.ShowAd(WIAdHandler.AdType.Interstitial, seen => clicked = seen);
+            Prime31.Chartboost.FinishInterstitial(true);
+            WIAdHandler.ShowAd(WIAdHandler.AdType.Interstitial, seen => second = seen);
+            Assert.True(clicked);
+            Assert.False(second);
+        }
+    }
+
+    [Fact]
     public void DailyStreakGrowsOnTheNextDayAndEndsAfterADayMissed()
     {
         var quest = Make<DailyQuestionQuest>(q => { Set(q, "m_Type", Quest.QuestType.Daily); Set(q, "m_RewardAmount", 1); Set(q, "m_MaxRepeatCount", 1); });

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -10,8 +13,13 @@ public class ServerTests : EngineTest
     private GameServer.GameService Service()
     {
         var service = new GameServer.GameService().Start();
-        Make<Server>(s => ((List<ACEServer.ServerInfo>)SceneBuilder.Get(s, "m_Servers")).Add(new ACEServer.ServerInfo { IP = service.Url }));
+        UseServer(service.Url);
         return service;
+    }
+
+    private static void UseServer(string url)
+    {
+        Make<Server>(s => ((List<ACEServer.ServerInfo>)SceneBuilder.Get(s, "m_Servers")).Add(new ACEServer.ServerInfo { IP = url }));
     }
 
     private static T Await<T>(Action<Action<T>> call) where T : class
@@ -69,6 +77,30 @@ public class ServerTests : EngineTest
 
             var unknown = Await<Tuple<bool>>(done => Server.getQuestions("en", "mode.none", "", "", (ok, latest, restart, q) => done(Tuple.Create(ok))));
             Assert.False(unknown.Item1);
+        }
+    }
+
+    [Fact]
+    public void AnAnswerThatIsNotJsonIsAFailedRequest()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        using (var listener = new HttpListener())
+        {
+            listener.Prefixes.Add(url + "/");
+            listener.Start();
+            listener.BeginGetContext(result =>
+            {
+                var response = listener.EndGetContext(result).Response;
+                var page = Encoding.UTF8.GetBytes("<html>Bad gateway</html>");
+                response.OutputStream.Write(page, 0, page.Length);
+                response.Close();
+            }, null);
+            UseServer(url);
+            var answer = Await<Tuple<bool>>(done => Server.getQuestions("en", "mode.history", "", "", (ok, latest, restart, q) => done(Tuple.Create(ok))));
+            Assert.False(answer.Item1);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -56,12 +57,8 @@ public class ShopTests : EngineTest
     [Fact]
     public void BuyingAndChoosingAColorChangesTheThemeColorTheScreensBindTo()
     {
-        using (var service = new GameServer.GameService().Start())
+        using (StartMainScene())
         {
-            MainScene.ServerUrl = service.Url;
-            PlayerLoop.RegisterLevel(1, MainScene.Build);
-            PlayerLoop.LoadLevel(1);
-            Program.Settle();
             foreach (var name in new[] { "ShopButton", "QuestsTabButton", "QuestTableItem1", "ShopTabButton", "ColorTableItem2", "BuyItemDialog/ConfirmButton" })
             {
                 Assert.True(UICamera.Tap(Program.Find(name)), name);
@@ -72,5 +69,54 @@ public class ShopTests : EngineTest
             var background = (UIWidget)SceneBuilder.Get(Object.FindObjectOfType<MainScreen>(), "m_BackgroundTexture");
             Assert.Equal((Color)green, background.color);
         }
+    }
+
+    [Fact]
+    public void QuestionsOfTheModeLeftWhileTheyDownloadDoNotComeInTheNewMode()
+    {
+        using (StartMainScene())
+        {
+            var db = LocalDB.Instance;
+            while (db.QuestionCount >= 10) db.GetNextQuestion(q => { });
+            db.GetNextQuestion(q => { });
+            GameSettings.Instance.GameMode = db.Modes.First(m => m.Id == "mode.science");
+            Program.Settle();
+            Assert.NotEmpty(db.QuestionsReadyQueue);
+            Assert.All(db.QuestionsReadyQueue, q => Assert.Contains("mode.science", q.ModeIds));
+        }
+    }
+
+    [Fact]
+    public void ListenersGoneWithTheirObjectsAreNoLongerHeld()
+    {
+        using (StartMainScene())
+        {
+            var misc = Make<OnMiscSettingsChange>(c => Set(c, "label", c.gameObject.AddComponent<UILabel>()));
+            var reward = Make<OnShareOnFacebookRewardChange>(c => Set(c, "label", c.gameObject.AddComponent<UILabel>()));
+            foreach (var name in new[] { "ShopButton", "WriteTabButton", "CoinsButton", "StoreTabButton" })
+            {
+                Assert.True(UICamera.Tap(Program.Find(name)), name);
+                Program.Settle();
+            }
+            var write = Object.FindObjectOfType<SubmitQuestionTab>();
+            var coinPacks = Object.FindObjectOfType<CoinPacksTable>();
+            foreach (var gone in new Component[] { misc, reward, write, coinPacks }) Object.DestroyImmediate(gone.gameObject);
+
+            Assert.False(Hears(LocalDB.Instance, "OnMiscSettingsChange", misc));
+            Assert.False(Hears(WIQuestHandler.Instance.ShareOnFacebookQuest, "OnRewardChange", reward));
+            Assert.False(Hears(null, typeof(BrimeDor), "OnInventoryItemsChange", write));
+            Assert.False(Hears(LocalDB.Instance.CoinPacks, "onListChanged", coinPacks));
+            Assert.False(Hears(null, typeof(BrimeDor), "OnMarketPurchaseStarted", coinPacks));
+        }
+    }
+
+    private static bool Hears(object source, string eventName, object listener) { return Hears(source, source.GetType(), eventName, listener); }
+
+    /// <summary>Whether the event's handlers still hold the listener.</summary>
+    private static bool Hears(object source, System.Type type, string eventName, object listener)
+    {
+        for (; type.GetField(eventName, (BindingFlags)(-1)) == null; type = type.BaseType) { }
+        var handlers = (System.Delegate)type.GetField(eventName, (BindingFlags)(-1)).GetValue(source);
+        return handlers != null && handlers.GetInvocationList().Any(h => ReferenceEquals(h.Target, listener));
     }
 }

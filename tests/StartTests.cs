@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -33,6 +34,21 @@ public class StartTests : EngineTest
                 Assert.True(player.WaitFor("MainScreen/GiftLabel: "), player.Output + player.Log);
                 player.Finish();
             }
+        }
+    }
+
+    [Fact]
+    public void WithNoQuestionsForTheModeTheFixInternetDialogShowsInsteadOfEndlessDownloads()
+    {
+        Newtonsoft.Json.Linq.JObject state;
+        using (var data = new StreamReader(typeof(GameServer.GameService).Assembly.GetManifestResourceStream("gameserver.json")))
+            state = Newtonsoft.Json.Linq.JObject.Parse(data.ReadToEnd());
+        state["Questions"] = new Newtonsoft.Json.Linq.JArray();
+        File.WriteAllText(Path.Combine(DataPath, "gameserver_state.json"), state.ToString());
+        using (var player = new Player(DataPath))
+        {
+            Assert.True(player.WaitFor("ConfirmationDialog/TitleLabel: No connection"), player.Output);
+            player.Finish();
         }
     }
 }
