@@ -30,6 +30,11 @@ public class GameModeTable : ACEUITable<GameModeItem>
 
 	}
 
+	private void OnDestroy()
+	{
+		ACEMonoSingleton<LocalDB>.Instance.Modes.onListChanged -= OnModesChanged;
+	}
+
 	private void OnModesChanged(List<BuyableMode> modes)
 	{
 		//copy to support modification and never touch the orginal one

@@ -33,6 +33,12 @@ public class MyQuestionsTab : ACEMonoBehaviour
         m_ConnectFacebookQuest.OnAvailabilityChange += m_ConnectFacebookQuest_OnAvailabilityChange;
     }
 
+    private void OnDestroy()
+    {
+        ACEMonoSingleton<ZalteLin>.Instance.OnFacebookLoginSucceed -= OnDidConnectToFB;
+        m_ConnectFacebookQuest.OnAvailabilityChange -= m_ConnectFacebookQuest_OnAvailabilityChange;
+    }
+
     void m_ConnectFacebookQuest_OnAvailabilityChange(Quest quest, bool isAvailable)
     {
         m_ConnectToFBButton.gameObject.SetActive(isAvailable);

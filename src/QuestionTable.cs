@@ -17,6 +17,11 @@ public class QuestionTable : ACEUITable<QuestionTableItem>
 		// call musn't happened if initialize order is different to expectation.
 		OnUserQuestionsChanged(ACEMonoSingleton<LocalDB>.Instance.UserQuestions);
     }
+
+	private void OnDestroy()
+	{
+		ACEMonoSingleton<LocalDB>.Instance.UserQuestions.onListChanged -= OnUserQuestionsChanged;
+	}
 	#endregion
 
     public void OnUserQuestionsChanged(List<Question> questions)
