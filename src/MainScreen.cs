@@ -267,6 +267,8 @@ public class MainScreen : ACEMonoBehaviour, IACEScreen, IStorable
 	/// </summary>
 	private void OnWillShowNextQuestion()
     {
+		m_IsWaitingForQuestion = false;
+
 		// Submit answer and vote for previous question
 		if (m_LatestQuestion != null)
 		{
@@ -438,7 +440,6 @@ public class MainScreen : ACEMonoBehaviour, IACEScreen, IStorable
 			else if (m_IsWaitingForQuestion)
 			{
 				// It came after the screen showed that none was there
-				m_IsWaitingForQuestion = false;
 				OnWillShowNextQuestion();
 			}
 		});
