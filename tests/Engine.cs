@@ -59,6 +59,16 @@ public abstract class EngineTest : IDisposable
     /// <summary>Sets a field as the scene's serialized data would, before the component wakes.</summary>
     protected static void Set(object target, string field, object value) { SceneBuilder.Set(target, field, value); }
 
+    /// <summary>A port on 127.0.0.1 that nothing listens on (yet).</summary>
+    protected static int FreePort()
+    {
+        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
     /// <summary>The main scene as the start builds it, on a new web service, once it takes input.</summary>
     protected static GameServer.GameService StartMainScene()
     {

@@ -33,10 +33,7 @@ public class MainScreenTests : EngineTest
     public void AQuestionThatComesAfterTheQueueRanDryIsShownBeforeItIsAnswered()
     {
         const string waiting = "MainScreen/GiftLabel: Waiting for a question...";
-        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        int port = FreePort();
         using (var player = new Player(DataPath, "http://127.0.0.1:" + port))
         {
             using (new GameServer.GameService().Start(port))

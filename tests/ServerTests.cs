@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using UnityEngine;
 using Xunit;
@@ -83,10 +82,7 @@ public class ServerTests : EngineTest
     [Fact]
     public void AnAnswerThatIsNotJsonIsAFailedRequest()
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        var url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        var url = "http://127.0.0.1:" + FreePort();
         using (var listener = new HttpListener())
         {
             listener.Prefixes.Add(url + "/");

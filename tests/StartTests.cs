@@ -1,7 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Xunit;
 
 /// <summary>Job 1: the game starts, gets its store data and questions, and shows the first question.</summary>
@@ -20,10 +18,7 @@ public class StartTests : EngineTest
     [Fact]
     public void WithTheServiceDownTheFixInternetDialogTriesAgainOnceItIsUp()
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        int port = FreePort();
         using (var player = new Player(DataPath, "http://127.0.0.1:" + port))
         {
             Assert.True(player.WaitFor("ConfirmationDialog/TitleLabel: No connection"), player.Output);
