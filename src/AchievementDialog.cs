@@ -63,7 +63,7 @@ public class AchievementDialog : ACEUIDialog
 		
 		// The remembered reward is granted here, after the dialog has gone, and on every
 		// dismissal.
-		BrimeDor.GiveCurrency(m_Reward);
+		StoreHandler.GiveCurrency(m_Reward);
 		
 		foreach(var emitter in m_ParticleEmitters)
 			emitter.ClearParticles();

@@ -26,8 +26,8 @@ public class CoinPacksTable : ACEUITable<CoinPackTableItem>
 
         ACEMonoSingleton<LocalDB>.Instance.CoinPacks.onListChanged += OnCoinPacksChanged;
 
-        BrimeDor.OnMarketPurchaseStarted += OnMarkItemPurchaseStarted;
-        BrimeDor.OnMarketPurchaseEnded += OnMarkItemPurchaseEnded;
+        StoreHandler.OnMarketPurchaseStarted += OnMarkItemPurchaseStarted;
+        StoreHandler.OnMarketPurchaseEnded += OnMarkItemPurchaseEnded;
 
         OnCoinPacksChanged(ACEMonoSingleton<LocalDB>.Instance.CoinPacks);
     }
@@ -36,8 +36,8 @@ public class CoinPacksTable : ACEUITable<CoinPackTableItem>
     {
         ACEMonoSingleton<LocalDB>.Instance.CoinPacks.onListChanged -= OnCoinPacksChanged;
 
-        BrimeDor.OnMarketPurchaseStarted -= OnMarkItemPurchaseStarted;
-        BrimeDor.OnMarketPurchaseEnded -= OnMarkItemPurchaseEnded;
+        StoreHandler.OnMarketPurchaseStarted -= OnMarkItemPurchaseStarted;
+        StoreHandler.OnMarketPurchaseEnded -= OnMarkItemPurchaseEnded;
     }
 
     private void OnCoinPacksChanged(List<BuyableCoinPack> packs)
@@ -80,7 +80,7 @@ public class CoinPacksTable : ACEUITable<CoinPackTableItem>
             return;
 
         var coinPackSelected = m_CoinPacks[cellIndex.index];
-        BrimeDor.Buy(coinPackSelected, (success) => { });
+        StoreHandler.Buy(coinPackSelected, (success) => { });
 
         ACEGAWrapper.PostEvent(new DrariNia.General.Button("Item:Store:" + coinPackSelected.Name));
     }

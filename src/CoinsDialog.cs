@@ -99,7 +99,7 @@ public class CoinsDialog : ACEUIDialog
 
     public void OnStoreTabSelected()
     {
-        BrimeDor.RefreshMarketItems();
+        StoreHandler.RefreshMarketItems();
     }
 
     #endregion

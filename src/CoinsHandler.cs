@@ -60,11 +60,11 @@ public class CoinsHandler : ACEMonoBehaviour
 	void Start()
 	{
 		m_LabelIncrementer.onIncrementFinishedDelegate += OnIncrementFinished;
-		BrimeDor.OnInventoryBalanceChange += OnCoinsChanged;
+		StoreHandler.OnInventoryBalanceChange += OnCoinsChanged;
 	}
 
 	void OnDestroy()
 	{
-		BrimeDor.OnInventoryBalanceChange -= OnCoinsChanged;
+		StoreHandler.OnInventoryBalanceChange -= OnCoinsChanged;
 	}
 }

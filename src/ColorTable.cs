@@ -70,7 +70,7 @@ public class ColorTable : ACEUITable<ColorTableItem>
 				{
                     if (buttonIndex == 1)
                     {
-                        BrimeDor.Buy(color, (success) =>
+                        StoreHandler.Buy(color, (success) =>
                         {
                             if (success)
                             {

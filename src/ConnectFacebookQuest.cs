@@ -4,7 +4,7 @@ public class ConnectFacebookQuest : Quest
 
     private void Awake()
     {
-        ACEMonoSingleton<ZalteLin>.Instance.OnFacebookLoginSucceed += () =>
+        ACEMonoSingleton<FacebookHandler>.Instance.OnFacebookLoginSucceed += () =>
         {
             if(!hasJustClicked){
                 Click();
@@ -20,7 +20,7 @@ public class ConnectFacebookQuest : Quest
     protected override void OnClick()
     {
         hasJustClicked = true;
-        ACEMonoSingleton<ZalteLin>.Instance.PerformFBRequiredAction(success => {
+        ACEMonoSingleton<FacebookHandler>.Instance.PerformFBRequiredAction(success => {
             hasJustClicked = false;
             if (success)
             {

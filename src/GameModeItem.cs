@@ -80,7 +80,7 @@ public class GameModeItem : BuyableItem
 					if(buttonIndex == 1)
 					{
 						//buy game mode
-						BrimeDor.Buy(CellItem, delegate(bool success) {
+						StoreHandler.Buy(CellItem, delegate(bool success) {
 							if(success)
 							{
 								SetupCell(CellItem);

@@ -113,7 +113,7 @@ public class GameModeTable : ACEUITable<GameModeItem>
 					if(buttonIndex == 1)
 					{
 						//buy game mode
-						BrimeDor.Buy(mode, delegate(bool success) {
+						StoreHandler.Buy(mode, delegate(bool success) {
 							if(success)
 							{
 								cell.CellItem = mode;

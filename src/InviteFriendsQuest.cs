@@ -21,7 +21,7 @@ public class InviteFriendsQuest : Quest
 
     protected override void OnClick()
     {
-        ACEMonoSingleton<ZalteLin>.Instance.MakeAppRequest(appRequestLocalizedString.Text, (inviteCount) =>
+        ACEMonoSingleton<FacebookHandler>.Instance.MakeAppRequest(appRequestLocalizedString.Text, (inviteCount) =>
         {
             if (inviteCount >= m_MinInviteForQuestComplete)
             {

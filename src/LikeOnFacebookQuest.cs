@@ -9,7 +9,7 @@ public class LikeOnFacebookQuest : Quest
 
     protected override void OnClick()
     {
-        ACEMonoSingleton<ZalteLin>.Instance.ShowAppPage();
+        ACEMonoSingleton<FacebookHandler>.Instance.ShowAppPage();
         CompleteQuest();
     }
 

@@ -227,7 +227,7 @@ public class LocalDB : ACEMonoSingleton<LocalDB>, IStorable
 
         if (CurrentMode == null)
         {
-            BrimeDor.Refresh(false, (success) =>
+            StoreHandler.Refresh(false, (success) =>
             {
                 if (CurrentMode == null)
                 {
@@ -341,10 +341,10 @@ public class LocalDB : ACEMonoSingleton<LocalDB>, IStorable
 
         if (MiscSettings.SpecialOfferThreshold > 0
             && m_QuestionAnswerCountTotal % MiscSettings.SpecialOfferThreshold == 0
-            && ACEMonoSingleton<BrimeDor>.Instance.BuyableItems != null
-            && ACEMonoSingleton<BrimeDor>.Instance.BuyableItems.BuyableSpecialOffer != null)
+            && ACEMonoSingleton<StoreHandler>.Instance.BuyableItems != null
+            && ACEMonoSingleton<StoreHandler>.Instance.BuyableItems.BuyableSpecialOffer != null)
         {
-            ACEMonoSingleton<BrimeDor>.Instance.BuyableItems.BuyableSpecialOffer.Show();
+            ACEMonoSingleton<StoreHandler>.Instance.BuyableItems.BuyableSpecialOffer.Show();
         }
     }
     #endregion // Questions
@@ -394,7 +394,7 @@ public class LocalDB : ACEMonoSingleton<LocalDB>, IStorable
         if (mode == null)
         {
             Debug.LogWarning("Can't download yet, no mode set!");
-            BrimeDor.Refresh();
+            StoreHandler.Refresh();
             if (onFinish != null)
             {
                 onFinish(false);
@@ -459,9 +459,9 @@ public class LocalDB : ACEMonoSingleton<LocalDB>, IStorable
 
         ACEStorage.RegisterSavingListener(OnSave, null);
         ACEStorage.RegisterLoadedListener(OnLoad, null);
-        BrimeDor.OnInventoryItemsChange += OnItemsChanged;
-        BrimeDor.OnInventoryCoinPacksChange += OnInventoryCoinPacksChange;
-        ACEMonoSingleton<ZalteLin>.Instance.OnFacebookLoginSucceed += OnFacebookLoginSucceed;
+        StoreHandler.OnInventoryItemsChange += OnItemsChanged;
+        StoreHandler.OnInventoryCoinPacksChange += OnInventoryCoinPacksChange;
+        ACEMonoSingleton<FacebookHandler>.Instance.OnFacebookLoginSucceed += OnFacebookLoginSucceed;
     }
 
     void Start()
@@ -549,7 +549,7 @@ public class LocalDB : ACEMonoSingleton<LocalDB>, IStorable
             var payloadJson = JObject.Parse(payload);
             var userData = JObject.Parse(payloadJson.Value<string>("u"));
             var coinsReward = userData.Value<int>("coins");
-            BrimeDor.GiveCurrency(coinsReward, "Being awesome!");
+            StoreHandler.GiveCurrency(coinsReward, "Being awesome!");
         }
         catch(Exception e)
         {

@@ -363,9 +363,9 @@ public class MainScreen : ACEMonoBehaviour, IACEScreen, IStorable
 		{
 			// Give currency reward
 			if (answer)
-				BrimeDor.GiveCurrency(m_CurrentQuestion.YesReward);
+				StoreHandler.GiveCurrency(m_CurrentQuestion.YesReward);
 			else
-				BrimeDor.GiveCurrency(m_CurrentQuestion.NoReward);
+				StoreHandler.GiveCurrency(m_CurrentQuestion.NoReward);
 		}
 		
 		// Activate DailyQuestionQuest
@@ -485,7 +485,7 @@ public class MainScreen : ACEMonoBehaviour, IACEScreen, IStorable
 				bundle.Add("tabIndex", 0);
 				m_TransitionToOverview.PerformTransition(NavigationDirection.Forward, bundle);
 			}
-			BrimeDor.GiveCurrency(answer ? specialQuestion.YesReward : specialQuestion.NoReward);
+			StoreHandler.GiveCurrency(answer ? specialQuestion.YesReward : specialQuestion.NoReward);
 			break;
 		case Question.QuestionType.WriteQuestion:
 			if(answer)
@@ -493,7 +493,7 @@ public class MainScreen : ACEMonoBehaviour, IACEScreen, IStorable
 				bundle.Add("tabIndex", 1);
 				m_TransitionToOverview.PerformTransition(NavigationDirection.Forward, bundle);
 			}
-            BrimeDor.GiveCurrency(answer ? specialQuestion.YesReward : specialQuestion.NoReward);
+            StoreHandler.GiveCurrency(answer ? specialQuestion.YesReward : specialQuestion.NoReward);
 			break;
 		case Question.QuestionType.BuyCoinPack:
             ACEMonoSingleton<SpecialQuestionHandler>.Instance.onBuyCoinPack(specialQuestion, answer);

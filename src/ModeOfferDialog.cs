@@ -31,15 +31,15 @@ public class ModeOfferDialog : ACEUIDialog
 
     private void Start()
     {
-        BrimeDor.OnInventoryCoinPacksChange += BrimeDor_OnInventoryCoinPacksChange;
+        StoreHandler.OnInventoryCoinPacksChange += StoreHandler_OnInventoryCoinPacksChange;
     }
 
     private void OnDestroy()
     {
-        BrimeDor.OnInventoryCoinPacksChange -= BrimeDor_OnInventoryCoinPacksChange;
+        StoreHandler.OnInventoryCoinPacksChange -= StoreHandler_OnInventoryCoinPacksChange;
     }
 
-    private void BrimeDor_OnInventoryCoinPacksChange(List<BuyableCoinPack> obj)
+    private void StoreHandler_OnInventoryCoinPacksChange(List<BuyableCoinPack> obj)
     {
         // Events that arrive before the first Show are ignored, since no offer is stored yet.
         if (m_SpecialOffer == null)
@@ -53,7 +53,7 @@ public class ModeOfferDialog : ACEUIDialog
     {
         // After this refresh, the price label set below may later be rewritten by the coin-pack
         // handler.
-        BrimeDor.RefreshMarketItems();
+        StoreHandler.RefreshMarketItems();
         m_SpecialOffer = specialOffer;
         m_TitleLabel.text = specialOffer.Title;
         m_DescriptionLabel.text = specialOffer.Description;

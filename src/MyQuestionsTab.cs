@@ -16,7 +16,7 @@ public class MyQuestionsTab : ACEMonoBehaviour
 
     public void OnConnectFBClicked()
     {
-        ACEMonoSingleton<ZalteLin>.Instance.PerformFBRequiredAction((obj) =>
+        ACEMonoSingleton<FacebookHandler>.Instance.PerformFBRequiredAction((obj) =>
                                                                              {
 	                                                                             return;
                                                                              });
@@ -29,13 +29,13 @@ public class MyQuestionsTab : ACEMonoBehaviour
 
     protected override void OnAwake()
     {
-        ACEMonoSingleton<ZalteLin>.Instance.OnFacebookLoginSucceed += OnDidConnectToFB;
+        ACEMonoSingleton<FacebookHandler>.Instance.OnFacebookLoginSucceed += OnDidConnectToFB;
         m_ConnectFacebookQuest.OnAvailabilityChange += m_ConnectFacebookQuest_OnAvailabilityChange;
     }
 
     private void OnDestroy()
     {
-        ACEMonoSingleton<ZalteLin>.Instance.OnFacebookLoginSucceed -= OnDidConnectToFB;
+        ACEMonoSingleton<FacebookHandler>.Instance.OnFacebookLoginSucceed -= OnDidConnectToFB;
         m_ConnectFacebookQuest.OnAvailabilityChange -= m_ConnectFacebookQuest_OnAvailabilityChange;
     }
 

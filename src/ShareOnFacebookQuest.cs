@@ -74,7 +74,7 @@ public class ShareOnFacebookQuest : Quest
 
     protected override void OnClick()
     {
-        ACEMonoSingleton<ZalteLin>.Instance.ShareScreenshot(
+        ACEMonoSingleton<FacebookHandler>.Instance.ShareScreenshot(
             m_Screenshot,
             m_Message,
             (shareSuccess) =>

@@ -36,7 +36,7 @@ public class SpecialQuestionHandler : ACEMonoSingleton<SpecialQuestionHandler>
 		if (rewardForBuyingCoinPack != -1)
 		{
 			// Give user reward for buying something
-			BrimeDor.GiveCurrency(rewardForBuyingCoinPack);
+			StoreHandler.GiveCurrency(rewardForBuyingCoinPack);
 			rewardForBuyingCoinPack = -1;
 		}
 	}
@@ -157,13 +157,13 @@ public class SpecialQuestionHandler : ACEMonoSingleton<SpecialQuestionHandler>
 	{
 		if (!answer)
 		{
-			BrimeDor.GiveCurrency(question.NoReward);
+			StoreHandler.GiveCurrency(question.NoReward);
 		}
 		else
 		{
 			Application.OpenURL("market://details?id=com.example.simpletruths");
 
-			BrimeDor.GiveCurrency(question.YesReward);
+			StoreHandler.GiveCurrency(question.YesReward);
 		}
 	}
 
@@ -176,14 +176,14 @@ public class SpecialQuestionHandler : ACEMonoSingleton<SpecialQuestionHandler>
 	{
 		if (!answer)
 		{
-			BrimeDor.GiveCurrency(question.NoReward);
+			StoreHandler.GiveCurrency(question.NoReward);
 		}
 		else
 		{
 			WIAdHandler.ShowAd(WIAdHandler.AdType.Video, (deserveReward) => {
 				if (deserveReward)
 				{
-					BrimeDor.GiveCurrency(question.YesReward);
+					StoreHandler.GiveCurrency(question.YesReward);
 				}
 			});
 		}
@@ -198,14 +198,14 @@ public class SpecialQuestionHandler : ACEMonoSingleton<SpecialQuestionHandler>
 	{
 		if (!answer)
 		{
-			BrimeDor.GiveCurrency(question.NoReward);
+			StoreHandler.GiveCurrency(question.NoReward);
 		}
 		else
 		{
 			WIAdHandler.ShowAd(WIAdHandler.AdType.Interstitial, (deserveReward) => {
 				if (deserveReward)
 				{
-					BrimeDor.GiveCurrency(question.YesReward);
+					StoreHandler.GiveCurrency(question.YesReward);
 				}
 			});
 		}
@@ -220,16 +220,16 @@ public class SpecialQuestionHandler : ACEMonoSingleton<SpecialQuestionHandler>
 	{
 		if (!answer)
 		{
-			BrimeDor.GiveCurrency(question.NoReward);
+			StoreHandler.GiveCurrency(question.NoReward);
 		}
 		else
 		{
-			ACEMonoSingleton<ZalteLin>.Instance.MakeAppRequest(ACELocalizationManager.GetString("facebook.apprequest.invite"), (inviteCount) => {
+			ACEMonoSingleton<FacebookHandler>.Instance.MakeAppRequest(ACELocalizationManager.GetString("facebook.apprequest.invite"), (inviteCount) => {
 				
 				// Check if we actually invited someone to reward user
 				if (inviteCount > 0)
 				{
-					BrimeDor.GiveCurrency(question.YesReward);
+					StoreHandler.GiveCurrency(question.YesReward);
 				}
 
 			});
@@ -245,12 +245,12 @@ public class SpecialQuestionHandler : ACEMonoSingleton<SpecialQuestionHandler>
 	{
 		if (!answer)
 		{
-			BrimeDor.GiveCurrency(question.NoReward);
+			StoreHandler.GiveCurrency(question.NoReward);
 		}
 		else
 		{
 			Application.OpenURL(question.Extra);
-			BrimeDor.GiveCurrency(question.YesReward);
+			StoreHandler.GiveCurrency(question.YesReward);
 		}
 	}
 
@@ -263,7 +263,7 @@ public class SpecialQuestionHandler : ACEMonoSingleton<SpecialQuestionHandler>
 	{
 		if (!answer)
 		{
-			BrimeDor.GiveCurrency(question.NoReward);
+			StoreHandler.GiveCurrency(question.NoReward);
 		}
 		else
 		{

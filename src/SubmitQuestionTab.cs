@@ -15,15 +15,15 @@ public class SubmitQuestionTab : ACEMonoBehaviour
 
 	private void Start()
 	{
-		BrimeDor.OnInventoryItemsChange += BrimeDor_OnInventoryItemsChange;
+		StoreHandler.OnInventoryItemsChange += StoreHandler_OnInventoryItemsChange;
 	}
 
 	private void OnDestroy()
 	{
-		BrimeDor.OnInventoryItemsChange -= BrimeDor_OnInventoryItemsChange;
+		StoreHandler.OnInventoryItemsChange -= StoreHandler_OnInventoryItemsChange;
 	}
 
-	private void BrimeDor_OnInventoryItemsChange (BuyableItems items)
+	private void StoreHandler_OnInventoryItemsChange (BuyableItems items)
 	{
 		m_BuyableButton.CellItem = items.BuyableWriteQuestion;
 	}
@@ -60,7 +60,7 @@ public class SubmitQuestionTab : ACEMonoBehaviour
 			string temptitle = ACEMonoSingleton<LocalDB>.Instance.BuyableWriteQuestion.Title;
 			string tempCaption = ACEMonoSingleton<LocalDB>.Instance.BuyableWriteQuestion.Caption;
 			string tempdesc = ACEMonoSingleton<LocalDB>.Instance.BuyableWriteQuestion.Description;
-			if(!ACEMonoSingleton<ZalteLin>.Instance.IsLoggedIn && !UserHandler.CurrentUser.HasCreatedQuestionBefore)
+			if(!ACEMonoSingleton<FacebookHandler>.Instance.IsLoggedIn && !UserHandler.CurrentUser.HasCreatedQuestionBefore)
 			{
 				ACEMonoSingleton<LocalDB>.Instance.BuyableWriteQuestion.Title = ACELocalizedString.GetString("dialog.createquestion.case1.title");
 				ACEMonoSingleton<LocalDB>.Instance.BuyableWriteQuestion.Caption = ACELocalizedString.GetString("dialog.createquestion.case1.caption");
@@ -71,7 +71,7 @@ public class SubmitQuestionTab : ACEMonoBehaviour
 					ACEGAWrapper.PostEvent(new DrariNia.Dialog.SubmitQuestion(buttonIndex == 1, 1,ACEMonoSingleton<LocalDB>.Instance.BuyableWriteQuestion.SalePrice));
 					if(buttonIndex == 1)
 					{
-						ACEMonoSingleton<ZalteLin>.Instance.PerformFBRequiredAction(delegate(bool success){
+						ACEMonoSingleton<FacebookHandler>.Instance.PerformFBRequiredAction(delegate(bool success){
 							//IF LOGIN SUCCESS THEN
 							if(success)
 							{
@@ -82,7 +82,7 @@ public class SubmitQuestionTab : ACEMonoBehaviour
 				});
 			}
 			
-			else if(ACEMonoSingleton<ZalteLin>.Instance.IsLoggedIn && !UserHandler.CurrentUser.HasCreatedQuestionBefore)
+			else if(ACEMonoSingleton<FacebookHandler>.Instance.IsLoggedIn && !UserHandler.CurrentUser.HasCreatedQuestionBefore)
 			{
 				ACEMonoSingleton<LocalDB>.Instance.BuyableWriteQuestion.Title = ACELocalizedString.GetString("dialog.createquestion.case2.title");
 				ACEMonoSingleton<LocalDB>.Instance.BuyableWriteQuestion.Caption = ACELocalizedString.GetString("dialog.createquestion.case2.caption");
@@ -127,7 +127,7 @@ public class SubmitQuestionTab : ACEMonoBehaviour
 			return;
 		}
 			
-		BrimeDor.Buy(ACEMonoSingleton<LocalDB>.Instance.BuyableWriteQuestion, delegate(bool success) {
+		StoreHandler.Buy(ACEMonoSingleton<LocalDB>.Instance.BuyableWriteQuestion, delegate(bool success) {
 			if(success)
 			{
 				correct = correct.Trim().ToLower();

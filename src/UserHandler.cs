@@ -35,8 +35,8 @@ public class UserHandler : ACEMonoSingleton<UserHandler>, IStorable
 		ACEStorage.RegisterSavingListener(OnSave, null);
 		ACEStorage.RegisterLoadedListener(OnLoad, null);
 		
-		BrimeDor.OnInventoryBalanceChange += OnBalanceChanged;
-		ACEMonoSingleton<ZalteLin>.Instance.OnFacebookLoginSucceed += OnFacebookLoginSucceed;
+		StoreHandler.OnInventoryBalanceChange += OnBalanceChanged;
+		ACEMonoSingleton<FacebookHandler>.Instance.OnFacebookLoginSucceed += OnFacebookLoginSucceed;
 		Pushwoosh.Instance.OnRegisteredForPushNotifications += OnRegisteredForPushNotifications;
 	}
 	

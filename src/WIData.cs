@@ -300,9 +300,9 @@ public class BuyableSpecialOffer_1 : BuyableSpecialOffer
 
 	public override void Consume()
 	{
-		BrimeDor.GiveCurrency(ACEMonoSingleton<LocalDB>.Instance.MiscSettings.SpecialOfferCoinAmount, Title);
+		StoreHandler.GiveCurrency(ACEMonoSingleton<LocalDB>.Instance.MiscSettings.SpecialOfferCoinAmount, Title);
 		foreach (BuyableMode item in m_ModesForOffer)
-			BrimeDor.GiveItem(item);
+			StoreHandler.GiveItem(item);
 	}
 
 	public override void Show()
@@ -315,7 +315,7 @@ public class BuyableSpecialOffer_1 : BuyableSpecialOffer
 			if (buttonIndex != 1)
 				return;
 
-			BrimeDor.Buy(this, (success) =>
+			StoreHandler.Buy(this, (success) =>
 			{
 				if (success)
 					Consume();

@@ -75,7 +75,7 @@ public class WIQuestHandler : ACEMonoSingleton<WIQuestHandler>, IStorable
 
             quest.OnQuestComplete += (Quest q, int reward) =>
             {
-                BrimeDor.GiveCurrency(reward, q.Title);
+                StoreHandler.GiveCurrency(reward, q.Title);
             };
 
             quest.OnAvailabilityChange += (Quest q, bool available) =>

@@ -44,8 +44,8 @@ public static class MainScene
         Add<ACECoroutineHandler>(Node("_CoroutineHandler", managers));
         Add<Pushwoosh>(Node("Pushwoosh", managers));
         Add<LocalDB>(Node("LocalDB", managers), "m_QuestionsDownloadThreshold", 10, "m_QuestionsAnsweredThreshold", 20);
-        Add<BrimeDor>(Node("Store", managers));
-        Add<ZalteLin>(Node("Facebook", managers));
+        Add<StoreHandler>(Node("Store", managers));
+        Add<FacebookHandler>(Node("Facebook", managers));
         Add<UserHandler>(Node("UserHandler", managers));
         Add<WIAdHandler>(Node("Ads", managers));
         Add<AppGradeServices>(Node("AppGrade", managers));

@@ -104,9 +104,9 @@ public class ShopTests : EngineTest
 
             Assert.False(Hears(LocalDB.Instance, "OnMiscSettingsChange", misc));
             Assert.False(Hears(WIQuestHandler.Instance.ShareOnFacebookQuest, "OnRewardChange", reward));
-            Assert.False(Hears(null, typeof(BrimeDor), "OnInventoryItemsChange", write));
+            Assert.False(Hears(null, typeof(StoreHandler), "OnInventoryItemsChange", write));
             Assert.False(Hears(LocalDB.Instance.CoinPacks, "onListChanged", coinPacks));
-            Assert.False(Hears(null, typeof(BrimeDor), "OnMarketPurchaseStarted", coinPacks));
+            Assert.False(Hears(null, typeof(StoreHandler), "OnMarketPurchaseStarted", coinPacks));
         }
     }
 

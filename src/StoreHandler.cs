@@ -3,7 +3,7 @@ using Soomla.Store;
 using System;
 using UnityEngine;
 
-public class BrimeDor : ACEMonoSingleton<BrimeDor>
+public class StoreHandler : ACEMonoSingleton<StoreHandler>
 {
 	public static event Action<BuyableItems> OnInventoryItemsChange = delegate(BuyableItems a) {};
 	public static event Action<int, int, string> OnInventoryBalanceChange = delegate(int a, int b, string c) {};
@@ -50,7 +50,7 @@ public class BrimeDor : ACEMonoSingleton<BrimeDor>
 
 	public static void Refresh(bool forceRefresh = false, Action<bool> onRefreshFinish = null)
 	{
-		ACEMonoSingleton<BrimeDor>.Instance.mStoreAssets.Refresh(forceRefresh, onRefreshFinish);
+		ACEMonoSingleton<StoreHandler>.Instance.mStoreAssets.Refresh(forceRefresh, onRefreshFinish);
 	}
 
 	/// <summary>
@@ -59,9 +59,9 @@ public class BrimeDor : ACEMonoSingleton<BrimeDor>
 	/// </summary>
 	public static void RefreshMarketItems()
 	{
-		if (!ACEMonoSingleton<BrimeDor>.Instance.IsRefreshingMarketItems)
+		if (!ACEMonoSingleton<StoreHandler>.Instance.IsRefreshingMarketItems)
 		{
-			ACEMonoSingleton<BrimeDor>.Instance.IsRefreshingMarketItems = true;
+			ACEMonoSingleton<StoreHandler>.Instance.IsRefreshingMarketItems = true;
 			SoomlaStore.RefreshMarketItemsDetails();
 		}
 	}
@@ -73,20 +73,20 @@ public class BrimeDor : ACEMonoSingleton<BrimeDor>
 	{
 		if (item == null || onBuyFinish == null)
 		{
-			Debug.LogError("BrimeDor.Buy(): item or callback was null, both needs to be specified");
+			Debug.LogError("StoreHandler.Buy(): item or callback was null, both needs to be specified");
 			return;
 		}
 
 		// Usually coin packs
 		if (!item.IsVirtualItem)
 		{
-			ACEMonoSingleton<BrimeDor>.Instance.internal_onBuyFinish = onBuyFinish;
+			ACEMonoSingleton<StoreHandler>.Instance.internal_onBuyFinish = onBuyFinish;
 			StoreInventory.BuyItem(item.Id);
 		}
 		else
 		{
 			// Everything else like a mode, that uses coins
-			ACEMonoSingleton<BrimeDor>.Instance.buy(item, item.SalePrice, onBuyFinish);
+			ACEMonoSingleton<StoreHandler>.Instance.buy(item, item.SalePrice, onBuyFinish);
 		}
 	}
 
@@ -95,7 +95,7 @@ public class BrimeDor : ACEMonoSingleton<BrimeDor>
 		StoreInventory.GiveItem(item.Id, 1);
 		item.IsPurchased = true;
 
-		OnInventoryItemsChange(ACEMonoSingleton<BrimeDor>.Instance.BuyableItems);
+		OnInventoryItemsChange(ACEMonoSingleton<StoreHandler>.Instance.BuyableItems);
 	}
 
 	public static void GiveCurrency(int amount)
@@ -114,8 +114,8 @@ public class BrimeDor : ACEMonoSingleton<BrimeDor>
 		{
 			return;
 		}
-		ACEMonoSingleton<BrimeDor>.Instance.CurrentBalanceChangeReason = reason;
-		StoreInventory.GiveItem(ACEMonoSingleton<BrimeDor>.Instance.mStoreAssets.Currency.ItemId, amount);
+		ACEMonoSingleton<StoreHandler>.Instance.CurrentBalanceChangeReason = reason;
+		StoreInventory.GiveItem(ACEMonoSingleton<StoreHandler>.Instance.mStoreAssets.Currency.ItemId, amount);
 	}
 	
 	/// <summary>
@@ -219,7 +219,7 @@ public class BrimeDor : ACEMonoSingleton<BrimeDor>
 				OnInventoryCoinPacksChange(BuyableItems.BuyableCoinPacks);
 			}
 
-			ACEMonoSingleton<BrimeDor>.Instance.IsRefreshingMarketItems = false;
+			ACEMonoSingleton<StoreHandler>.Instance.IsRefreshingMarketItems = false;
 		};
 
 		StoreEvents.OnCurrencyBalanceChanged += (VirtualCurrency virtualCurrency, int balance, int amountAdded) =>
@@ -227,7 +227,7 @@ public class BrimeDor : ACEMonoSingleton<BrimeDor>
 			Balance = balance;
 			OnInventoryBalanceChange(balance, amountAdded, CurrentBalanceChangeReason);
 			Debug.Log("OnCurrencyBalanceChanged: " + balance + ", reason: " + CurrentBalanceChangeReason);
-			ACEMonoSingleton<BrimeDor>.Instance.CurrentBalanceChangeReason = string.Empty;
+			ACEMonoSingleton<StoreHandler>.Instance.CurrentBalanceChangeReason = string.Empty;
 		};
 
 		StoreEvents.OnItemPurchased += onPurchaseSuccess;

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using ACE.Extensions.CSharp;
 
-public class ZalteLin : ACEMonoSingleton<ZalteLin>
+public class FacebookHandler : ACEMonoSingleton<FacebookHandler>
 {
     [SerializeField]
     private string m_FacebookPageIdNumeric = "YOUR_FACEBOOK_PAGE_ID";
