@@ -27,7 +27,6 @@ public class ClickAdQuest : Quest {
 
     protected override bool OnVerifyAvailability()
     {
-        bool dbg = WIAdHandler.IsAdAvailable(WIAdHandler.AdType.Interstitial);
-        return dbg;
+        return WIAdHandler.IsAdAvailable(WIAdHandler.AdType.Interstitial);
     }
 }

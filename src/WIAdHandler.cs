@@ -240,15 +240,15 @@ public class WIAdHandler: ACEMonoSingleton<WIAdHandler>
         Debug.Log("Initializing Chartboost...");
         Prime31.Chartboost.init(CHARTBOOST_APP_ID, CHARTBOOST_APP_SIGNATURE, CHARTBOOST_APP_ID, CHARTBOOST_APP_SIGNATURE, true);
         Prime31.Chartboost.didFinishInterstitialEvent += Chartboost_onAdFinish;
-        Prime31.Chartboost.didFinishRewardedVideoEvent += Chartboost_didFinishRewardedVideoEvent1;
-        Prime31.Chartboost.didCompleteRewardedVideoEvent += Chartboost_didFinishRewardedVideoEvent;
+        Prime31.Chartboost.didFinishRewardedVideoEvent += Chartboost_didFinishRewardedVideoEvent;
+        Prime31.Chartboost.didCompleteRewardedVideoEvent += Chartboost_didCompleteRewardedVideoEvent;
         Prime31.Chartboost.didCacheInterstitialEvent += Chartboost_didCacheInterstitialEvent;
         Prime31.Chartboost.didFailToCacheInterstitialEvent += Chartboost_didFailToCacheInterstitialEvent;
         Prime31.Chartboost.didCacheRewardedVideoEvent += Chartboost_didCacheRewardedVideoEvent;
         Prime31.Chartboost.didFailToLoadRewardedVideoEvent += Chartboost_didFailToLoadRewardedVideoEvent;
     }
 
-    private static void Chartboost_didFinishRewardedVideoEvent1(string arg1, string arg2)
+    private static void Chartboost_didFinishRewardedVideoEvent(string arg1, string arg2)
     {
         Camera.main.GetComponent<UICamera>().enabled = true;
     }
@@ -269,7 +269,7 @@ public class WIAdHandler: ACEMonoSingleton<WIAdHandler>
 
     private static void initAppGrade()
     {
-        AppGradeServices.RewardedVideoResult += AppGradeServices_RewardedVideoResult;;
+        AppGradeServices.RewardedVideoResult += AppGradeServices_RewardedVideoResult;
 
         // Update the local state of supply
         AppGradeServices.CacheRewardedVideo();
@@ -282,19 +282,17 @@ public class WIAdHandler: ACEMonoSingleton<WIAdHandler>
     private static void AppGradeServices_RewardedVideoResult(int amount, string placement)
     {
         Debug.Log("ABC: User just watched an AppGrade video. Amount: " + amount + ", placement: " + placement);
-        bool viewCompleted = true;
-        if (onAdFinished != null) onAdFinished(viewCompleted);
+        if (onAdFinished != null) onAdFinished(true);
         resetCallback();
     }
 
     private static void LeadBolt_OnAdFinished(bool viewCompleted)
     {
-        bool a = viewCompleted;
-        if (onAdFinished != null) onAdFinished(a);
+        if (onAdFinished != null) onAdFinished(viewCompleted);
         resetCallback();
     }
 
-    private static void Chartboost_didFinishRewardedVideoEvent(int a)
+    private static void Chartboost_didCompleteRewardedVideoEvent(int reward)
     {
         Debug.Log("ABC: User just watched an Chartboost video and should get rewarded");
         if (onAdFinished != null) onAdFinished(true);
@@ -325,8 +323,7 @@ public class WIAdHandler: ACEMonoSingleton<WIAdHandler>
 
     private static void AdColony_onAdFinish(bool adShown)
     {
-        bool viewCompleted = adShown;
-        if (onAdFinished != null) onAdFinished(viewCompleted);
+        if (onAdFinished != null) onAdFinished(adShown);
         resetCallback();
     }
 

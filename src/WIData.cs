@@ -458,8 +458,7 @@ public class Question : PersistableString
                     return 0;
                 }
 
-                int pct = Mathf.RoundToInt(100f * ((float)YesCount / (YesCount + NoCount)));
-                return pct;
+                return Mathf.RoundToInt(100f * ((float)YesCount / (YesCount + NoCount)));
             }
         }
 
@@ -472,8 +471,7 @@ public class Question : PersistableString
                     return 0;
                 }
 
-                int pct = Mathf.RoundToInt(100f * ((float)NoCount / (YesCount + NoCount)));
-                return pct;
+                return Mathf.RoundToInt(100f * ((float)NoCount / (YesCount + NoCount)));
             }
         }
 
@@ -481,8 +479,7 @@ public class Question : PersistableString
         {
             get
             {
-                int pct = IsMajorityYes ? YesPercentage : NoPercentage;
-                return pct;
+                return IsMajorityYes ? YesPercentage : NoPercentage;
             }
         }
 
@@ -520,8 +517,7 @@ public class Question : PersistableString
                 return 0;
             }
             
-            int pct = Mathf.RoundToInt(100f * ((float)YesCount / total));
-            return pct;
+            return Mathf.RoundToInt(100f * ((float)YesCount / total));
         }
     }
 
@@ -543,8 +539,7 @@ public class Question : PersistableString
                 return 0;
             }
 
-            int pct = Mathf.RoundToInt(100f * ((float)NoCount / total));
-            return pct;
+            return Mathf.RoundToInt(100f * ((float)NoCount / total));
         }
     }
 
@@ -560,8 +555,7 @@ public class Question : PersistableString
     {
         get
         {
-            int pct = IsMajorityYes ? YesPercentage : NoPercentage;
-            return pct;
+            return IsMajorityYes ? YesPercentage : NoPercentage;
         }
     }
 
