@@ -18,12 +18,12 @@ public static class ACEDebug {
 
     public static bool ValidateRef(object reference, UnityEngine.Object context, string extra = "")
     {
-        bool flag = (reference == null);
-        if (flag) {
+        bool isNull = (reference == null);
+        if (isNull) {
             Debug.LogError("Reference is null!\n" + extra ,context);
         }
 
-        return flag;
+        return isNull;
     }
 	
 	#region Draw bounds

@@ -172,8 +172,7 @@ public class ACELocalizationManager : ACEMonoSingleton<ACELocalizationManager>
 
 	public static ACELanguage GetLanguage(SystemLanguage sysLanguage)
 	{
-		ACELanguage newLanguage = ACELocalizationManager.Instance.m_Languages.Find(obj => obj.SystemLanguage.Equals(sysLanguage) && obj.IsAvailable);
-		return newLanguage;
+		return ACELocalizationManager.Instance.m_Languages.Find(obj => obj.SystemLanguage.Equals(sysLanguage) && obj.IsAvailable);
 	}
 
 	public static void SetLanguage(SystemLanguage sysLanguage)

@@ -34,9 +34,9 @@ public class ACEMemoryManager : ACEMonoSingleton<ACEMemoryManager>
 		Resources.UnloadUnusedAssets();
 		Debug.Log("Unloaded assets: " + (DateTime.Now - now).TotalMilliseconds + "ms", this);
 
-		DateTime now2 = DateTime.Now;
+		DateTime collectStart = DateTime.Now;
 		GC.Collect(0);
-		Debug.Log("GC collect: " + (DateTime.Now - now2).TotalMilliseconds + "ms", this);
+		Debug.Log("GC collect: " + (DateTime.Now - collectStart).TotalMilliseconds + "ms", this);
 
 		Debug.Log("Released & freed memory. Total time: " + (DateTime.Now - now).TotalMilliseconds + "ms", this.CachedGameObject);
 	}

@@ -33,14 +33,14 @@ namespace ACE.Extensions.Unity
 
         public static bool IsInHierarchy(this GameObject root, GameObject child)
         {
-            Transform root2 = child.transform.parent;
+            Transform parent = child.transform.parent;
 
-            while (root2 != null && root2 != root.transform )
+            while (parent != null && parent != root.transform )
             {
-                root2 = root2.parent;
+                parent = parent.parent;
             }
 
-            return root2 != null;
+            return parent != null;
         }
 
         static public T GetOrAddComponent<T>(this GameObject parent) where T : Component
