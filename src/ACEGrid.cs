@@ -102,7 +102,6 @@ public class ACEGrid
 		if(row >= m_Rows || column >= m_Columns) {
 			return null;
 		}
-		var cell = m_Grid[row, column];
-		return cell;
+		return m_Grid[row, column];
 	}
 }
