@@ -433,8 +433,7 @@ public class AppGradeManager
 	public static string CheckPluginStatus()
 	{
 		// Returns whatever string the proxy's "test" method gives back.
-		string answer = _plugin.Call<string>("test");
-		return answer;
+		return _plugin.Call<string>("test");
 	}
 	
 	private static void CheckPlugin()
