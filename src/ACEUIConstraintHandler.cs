@@ -103,11 +103,11 @@ public class ACEUIConstraintHandler : ACEMonoBehaviour {
     }
 
     public ACEUIConstraint[] AddConstraintEqualSize() {
-        ACEUIConstraint hor = AddConstraint();
-        ACEUIConstraint ve = AddConstraint();
-        hor.AttributeAssigned = ConstraintAttribute.Width; hor.AttributeReceived = ConstraintAttribute.Width;
-        ve.AttributeAssigned = ConstraintAttribute.Height; ve.AttributeReceived = ConstraintAttribute.Height;
-        return new List<ACEUIConstraint>() { hor, ve }.ToArray();
+        ACEUIConstraint width = AddConstraint();
+        ACEUIConstraint height = AddConstraint();
+        width.AttributeAssigned = ConstraintAttribute.Width; width.AttributeReceived = ConstraintAttribute.Width;
+        height.AttributeAssigned = ConstraintAttribute.Height; height.AttributeReceived = ConstraintAttribute.Height;
+        return new List<ACEUIConstraint>() { width, height }.ToArray();
     }
 
     public ACEUIConstraint[] AddConstraintEqualCenter() {
